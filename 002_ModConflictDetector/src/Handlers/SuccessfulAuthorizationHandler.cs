@@ -1,0 +1,6 @@
+using System;
+
+namespace ModConflictDetector.Handlers
+{
+    public delegate void SuccessfulAuthorizationHandler(object sender, EventArgs e);
+}

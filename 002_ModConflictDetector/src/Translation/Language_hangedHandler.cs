@@ -1,0 +1,4 @@
+namespace ModConflictDetector.Translation
+{
+    public delegate void LanguageСhangedHandler(object sender, LanguageСhangedEventArgs e);
+}

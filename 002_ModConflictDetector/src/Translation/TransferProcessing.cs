@@ -1,0 +1,132 @@
+using ModConflictDetector.Controls.ContentThis;
+using ModConflictDetector.ModAnalyzer.Infos;
+using System;
+
+namespace ModConflictDetector.Translation
+{
+    public class TransferProcessing
+    {
+        private static string SrtingMainModTypeEnum(MainModTypeEnum FT)
+        {
+            switch (FT)
+            {
+                case MainModTypeEnum.InvokerBordel:
+                    return T.String("s_s_s2");
+                case MainModTypeEnum.InvokerGarden:
+                    return T.String("s_s_s4");
+                case MainModTypeEnum.InvokerInAlien:
+                    return T.String("s_s_s5");
+                case MainModTypeEnum.InvokerInAdoption:
+                    return T.String("s_s_s9");
+                case MainModTypeEnum.InvokerInDangerous:
+                    return T.String("U7_s_s_s3");
+                case MainModTypeEnum.InvokerInPresent:
+                    return T.String("s_s_s14");
+                case MainModTypeEnum.InvokerInStepstep:
+                    return T.String("U5_s_s_s5");
+                case MainModTypeEnum.Unknown:
+                    return T.String("U7_s_s_s3");
+                default:
+                    return T.String("s_s_s15");
+            }
+        }
+
+        private static string SrtingTypeModEnum(int FT)
+        {
+            switch (FT)
+            {
+                case 512:
+                    return T.String("U5_s_s_s3");
+                case 128:
+                    return T.String("s_s_s1");
+                case 64:
+                    return T.String("U9_s_s_s2");
+                case 256:
+                    return T.String("U9_s_s_s3");
+                case 1:
+                    return T.String("s_s_s11");
+                case 2:
+                    return T.String("s_s_s12");
+                case 4:
+                    return T.String("U9_s_s_s4");
+                case 8:
+                    return T.String("U5_s_s_s4");
+                case 16:
+                    return T.String("U3_s_s_s1");
+                case 32:
+                    return T.String("U9_s_s_s5");
+                case 1024:
+                    return T.String("U14_s_s_s10");
+                case 2048:
+                    return T.String("s_s_s13");
+                case 4096:
+                    return T.String("U9_s_s_s1");
+                case 16384:
+                    return T.String("s_s_s1");
+                case 8192:
+                    return T.String("U10_s_s_s1");
+                case 32768:
+                    return T.String("U10_s_s_s2");
+                default:
+                    return T.String("U9_s_s_s6");
+            }
+        }
+
+        public static string GetSringMainModTypeEnum(MainModTypeEnum FT)
+        {
+            string resur = string.Empty;
+
+            foreach (MainModTypeEnum value in Enum.GetValues(typeof(MainModTypeEnum)))
+            {
+                if (value != 0 && FT.HasFlag(value))
+                {
+                    var currstr = SrtingMainModTypeEnum(value);
+
+                    resur += (!string.IsNullOrWhiteSpace(resur) ? "," : string.Empty) + currstr;
+                }
+            }
+
+            return resur;
+        }
+
+        public static string GetSringTypeModEnum(int FT)
+        {
+            return SrtingTypeModEnum(FT);
+        }
+
+        public static string GetSringFileSize(long FS)
+        {
+            if (FS < 1024)
+            {
+                return T.String("s_s_s21", FS.ToString("F2", App.Languages.Language));
+            }
+            else if (FS / 1024 < 1024)
+            {
+                return T.String("s_s_s22", (FS / 1024.0).ToString("F2", App.Languages.Language));
+            }
+            else if (FS / 1024 / 1024 < 1024)
+            {
+                return T.String("s_s_s23", (FS / 1024.0 / 1024.0).ToString("F2", App.Languages.Language));
+            }
+            else
+            {
+                return T.String("s_s_s24", (FS / 1024.0 / 1024.0 / 1024.0).ToString("F2", App.Languages.Language));
+            }
+        }
+
+        public static string GetSringFileType(VisualGroupConflicts FT)
+        {
+            switch (FT)
+            {
+                case VisualGroupConflicts.Conflict:
+                    return T.String("U2_s_s_s1");
+                case VisualGroupConflicts.Copy:
+                    return T.String("U2_s_s_s2");
+                case VisualGroupConflicts.No_Conflict:
+                    return T.String("U2_s_s_s3");
+                default:
+                    return T.String("U2_s_s_s3");
+            }
+        }
+    }
+}

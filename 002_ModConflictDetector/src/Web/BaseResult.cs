@@ -1,0 +1,7 @@
+namespace ModConflictDetector.Web
+{
+    public class BaseResult
+    {
+        public string ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ModConflictDetector.Web
+{
+    public class ErrorReportingResult : BaseResult
+    {
+        public int IDReport { get; set; }
+    }
+}

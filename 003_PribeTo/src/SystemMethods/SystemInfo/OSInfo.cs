@@ -1,0 +1,92 @@
+using System;
+
+namespace PribeTo.SystemMethods.SystemInfo
+{
+    public static class OSInfo
+    {
+        public static InfoStruct BuildNumber
+        {
+            get
+            {
+                return new InfoStruct
+                {
+                    Heading = nameof(BuildNumber),
+                    Value = Environment.OSVersion.Version.Build.ToString()
+                };
+            }
+        }
+
+        public static InfoStruct CurrentVersion
+        {
+            get
+            {
+                return new InfoStruct
+                {
+                    Heading = nameof(CurrentVersion),
+                    Value = SystemNames.OSVersion.ToString("N1")
+                };
+            }
+        }
+
+        public static InfoStruct ProductName
+        {
+            get
+            {
+                string temp1;
+                RegistryMethods.RegistryStatic.GetValue(
+                    RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
+                    @"SOFTWARE\Microsoft\Windows NT\CurrentVersion",
+                    "ProductName",
+                    out temp1
+                    );
+                return new InfoStruct
+                {
+                    Heading = nameof(ProductName),
+                    Value = temp1
+                };
+            }
+        }
+
+        public static InfoStruct Edition
+        {
+            get
+            {
+                string temp1;
+                RegistryMethods.RegistryStatic.GetValue(
+                    RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
+                    @"SOFTWARE\Microsoft\Windows NT\CurrentVersion",
+                    "EditionID",
+                    out temp1
+                    );
+                return new InfoStruct
+                {
+                    Heading = nameof(Edition),
+                    Value = temp1
+                };
+            }
+        }
+
+        public static InfoStruct Bit
+        {
+            get
+            {
+                return new InfoStruct
+                {
+                    Heading = "BitOS",
+                    Value = BitOS.BitString
+                };
+            }
+        }
+
+        public static string ToString()
+        {
+            return $"--Operating System Information--{Environment.NewLine}" +
+                    BuildNumber.ToStringNL() +
+                    CurrentVersion.ToStringNL() +
+                    ProductName.ToStringNL() +
+                    Edition.ToStringNL() +
+                    Bit.ToStringNL() +
+                    $"-------------------------------{Environment.NewLine}";
+        }
+    }
+}

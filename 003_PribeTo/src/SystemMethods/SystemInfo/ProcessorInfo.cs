@@ -1,0 +1,86 @@
+using System;
+
+namespace PribeTo.SystemMethods.SystemInfo
+{
+    public static class ProcessorInfo
+    {
+        public static InfoStruct Name
+        {
+            get
+            {
+                string temp1;
+                RegistryMethods.RegistryStatic.GetValue(
+                    RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE, 
+                    @"HARDWARE\DESCRIPTION\System\CentralProcessor\0", 
+                    "ProcessorNameString", 
+                    out temp1
+                    );
+                return new InfoStruct
+                {
+                    Heading = nameof(Name),
+                    Value = temp1
+                };
+            }
+        }
+
+        public static InfoStruct MHz
+        {
+            get
+            {
+                string temp1;
+                RegistryMethods.RegistryStatic.GetValue(
+                    RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
+                    @"HARDWARE\DESCRIPTION\System\CentralProcessor\0",
+                    "~MHz",
+                    out temp1
+                    );
+                return new InfoStruct
+                {
+                    Heading = "MHz",
+                    Value = temp1
+                };
+            }
+        }
+
+        public static InfoStruct Architecture
+        {
+            get
+            {
+                string temp1;
+                RegistryMethods.RegistryStatic.GetValue(
+                    RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
+                    @"SYSTEM\CurrentControlSet\Control\Session Manager\Environment",
+                    "PROCESSOR_ARCHITECTURE",
+                    out temp1
+                    );
+                return new InfoStruct
+                {
+                    Heading = "ProcessorArchitecture",
+                    Value = temp1
+                };
+            }
+        }
+
+        public static InfoStruct Count
+        {
+            get
+            {
+                return new InfoStruct
+                {
+                    Heading = nameof(Count),
+                    Value = Environment.ProcessorCount.ToString()
+                };
+            }
+        }
+
+        public static string ToString()
+        {
+            return $"--Processor Information--{Environment.NewLine}" +
+                    Name.ToStringNL() +
+                    MHz.ToStringNL() +
+                    Architecture.ToStringNL() +
+                    Count.ToStringNL() +
+                    $"-------------------------------{Environment.NewLine}";
+        }
+    }
+}

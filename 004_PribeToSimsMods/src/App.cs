@@ -1,0 +1,12 @@
+using System.Reflection;
+using PribeTo.Extensions;
+namespace PribeTo.SimsMods
+{
+    public class App
+    {
+        public static Assembly AssemblyLoad(byte[] s)
+        {
+            return Assembly.Load(s);
+        }
+    }
+}

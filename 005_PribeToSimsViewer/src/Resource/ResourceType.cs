@@ -1,0 +1,6 @@
+namespace PribeTo.SimsViewer.Resource {
+    public enum ResourceType {
+        CASPart,
+        
+    }
+}

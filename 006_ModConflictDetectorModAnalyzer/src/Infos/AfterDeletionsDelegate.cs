@@ -1,0 +1,5 @@
+namespace ModConflictDetector.ModAnalyzer.Infos
+{
+    public delegate void AfterDeletionsDelegate(bool result);
+
+}
