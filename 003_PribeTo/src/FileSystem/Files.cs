@@ -28,6 +28,8 @@ namespace PribeTo.FileSystem
             // так как файлы не идентичны
             int b1; //байт первого файла
             int b2; //байт второго файла
+            fs1.Position = 0;
+            fs2.Position = 0;
             do
             {
                 b1 = fs1.ReadByte();

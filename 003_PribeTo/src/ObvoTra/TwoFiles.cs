@@ -20,7 +20,7 @@ namespace PribeTo.ObvoTra {
                 return false;  // a quick and easy check first.
 
             bool close1 = fs1 == null, close2 = fs2 == null;
-            // A stream the caller passes in is read from its current position and left open; only
+            // A stream the caller passes in is read from its start and left open; only
             // streams opened here are disposed.
             fs1 = fs1 == null ? new FileStream(file1, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete) : fs1;
             fs2 = fs2 == null ? new FileStream(file2, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete) : fs2;
@@ -29,6 +29,7 @@ namespace PribeTo.ObvoTra {
                 if (fs1.Length != fs2.Length)
                     return false;  // a quick and easy check first.
 
+                fs1.Position = 0; fs2.Position = 0;
                 // Note that this reads using a single byte each time.
                 do {
                     byte1 = fs1.ReadByte();

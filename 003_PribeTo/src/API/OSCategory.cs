@@ -1,0 +1,8 @@
+namespace PribeTo.API
+{
+    public enum OSCategory
+    {
+        AllOS,
+        OSLangNameA
+    }
+}

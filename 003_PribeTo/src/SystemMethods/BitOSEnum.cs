@@ -1,0 +1,8 @@
+namespace PribeTo.SystemMethods
+{
+    public enum BitOSEnum
+    {
+        x32,
+        x64
+    }
+}
