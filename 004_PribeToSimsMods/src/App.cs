@@ -1,5 +1,4 @@
 using System.Reflection;
-using PribeTo.Extensions;
 namespace PribeTo.SimsMods
 {
     public class App

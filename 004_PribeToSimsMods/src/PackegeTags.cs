@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PribeTo.Extensions;
 namespace PribeTo.SimsMods
 {
     public class PackegeTags

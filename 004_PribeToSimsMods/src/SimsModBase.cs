@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using PribeTo.SimsMods.Interfaces;
-using PribeTo.Extensions;
 using PribeTo.SimsMods.Enums;
 using PribeTo.SimsMods.Exceptions;
 namespace PribeTo.SimsMods

@@ -28,7 +28,7 @@ namespace PribeTo.SimsMods
                 {
                     if ((Categories == PackageCategoriesEnum.TS4
                         || Categories == PackageCategoriesEnum.TS3New
-                        || Categories == PackageCategoriesEnum.TS4Сonvert))
+                        || Categories == PackageCategoriesEnum.TS4Convert))
                     {
                         try
                         {

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using PribeTo.SimsMods.Enums;
-using SharpCompress.Common;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
+using SharpCompress.Readers;
 using System.Collections.Generic;
 
 namespace PribeTo.SimsMods
@@ -23,7 +23,7 @@ namespace PribeTo.SimsMods
             {
                 if (_Archive == null)
                 {
-                    _Archive = ArchiveFactory.Open(StreamFile, Options.KeepStreamsOpen);
+                    _Archive = ArchiveFactory.Open(StreamFile, new ReaderOptions { LeaveStreamOpen = true });
                 }
                 return _Archive;
             }

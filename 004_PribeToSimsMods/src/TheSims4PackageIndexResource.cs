@@ -114,7 +114,7 @@ namespace PribeTo.SimsMods
             bw.Write((k >> 0 & 1) > 0 ? header[i2++] : entry[i3++]);
             bw.Write((k >> 1 & 1) > 0 ? header[i2++] : entry[i3++]);
             bw.Write((k >> 2 & 1) > 0 ? header[i2++] : entry[i3++]);
-            for (; i2 < header.Length - 1; i2++)
+            for (; i2 < header.Length; i2++)
                 bw.Write(header[i2]);
             for (; i3 < entry.Length; i3++)
                 bw.Write(entry[i3]);

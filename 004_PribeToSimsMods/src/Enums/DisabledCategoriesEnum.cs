@@ -1,0 +1,8 @@
+namespace PribeTo.SimsMods.Enums
+{
+    public enum DisabledCategoriesEnum
+    {
+        None = 0,
+        Disabled = 512
+    }
+}
