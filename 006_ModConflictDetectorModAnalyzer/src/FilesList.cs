@@ -29,7 +29,7 @@ namespace ModConflictDetector.ModAnalyzer
         private void LoadResources(ModInfo fls)
         {
             if (fls.isGameFile || !fls.isReadOnly) { 
-            if(fls.SimsMod.TypeISimsMod == PribeTo.SimsMods.Enums.TypeISimsModEnum.SimsModPackage){
+            if(fls.SimsMod.TypeISimsMod == PribeTo.SimsMods.Enums.TypeISimsModEnum.Package){
             SimsModPackage s = fls.SimsMod.ToSimsModPackage();        
             try {
                 var resl = s.ResourceList;

@@ -122,7 +122,7 @@ namespace ModConflictDetector.ModAnalyzer
                     // то есть если программу запустили от папке отличной то папки Sim 4
                     // в папке программы будет только тот файл что пользователь открыл в программе
                     // остальные файлы это те файлы что открыты в папке Sims 4 - их удалять не дозволено
-                    files = Directory.GetFiles(s.Dir,"*", SearchOption.AllDirectories);
+                    if (!op.HasFlag(OptionsEnum.NoDir)) files = Array.FindAll(Directory.GetFiles(s.Dir,"*", SearchOption.AllDirectories), f => !string.Equals(Path.GetFullPath(f), Path.GetFullPath(s.File), StringComparison.OrdinalIgnoreCase));
                     fillis.AddFile(s.File,false, op.HasFlag(OptionsEnum.FullMode));
                 }
             // далее могут быть типы отличаные елси папка и файлы список

@@ -21,7 +21,7 @@ namespace ModConflictDetector.ModAnalyzer.GameAnalyzer
                 string GPath = string.Empty;
                 try
                 {
-                    GPath = RegisterGame.InstallDir(RegisterGame.SOFTWARE + "\\Maxis\\The Sims 4",RegisterGame.TypeGame.registry_64);
+                    GPath = RegisterGame.InstallDir(RegisterGame.SOFTWARE + "\\Maxis\\The Sims 4",RegisterGame.TypeGame.Default);
                     if (GPath == null || !Directory.Exists(GPath)) throw new Exception("No game");
                 }
                 catch

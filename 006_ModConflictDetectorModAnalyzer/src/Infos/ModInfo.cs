@@ -1,8 +1,9 @@
-using PribeTo.API.NativeMethods;
+using FileOperation = PribeTo.API.NativeMethods.FileOperation;
 using PribeTo.Collections;
 using PribeTo.SimsMods;
 using PribeTo.SimsMods.Interfaces;
 using PribeTo.SimsMods.Methods;
+using PribeTo.SimsMods.Enums;
 using ModConflictDetector.ModAnalyzer.ThisIsTheSims4;
 using System;
 using System.Collections.Generic;
@@ -36,14 +37,14 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             {
                 if(SimsMod.TypeISimsMod == PribeTo.SimsMods.Enums.TypeISimsModEnum.Package)
                 {
-                    if ((SimsMod.Categories == PackageCategoryEnum.Globals || SimsMod.Categories == PackageCategoryEnum.Disabled || (SimsMod.Categories == PackageCategoryEnum.Mod && isThisTS4)))
+                    if ((SimsMod.Categories == (int)PackageCategoriesEnum.TS4 || SimsMod.Categories == (int)PackageCategoriesEnum.TS4Convert || (SimsMod.Categories == (int)PackageCategoriesEnum.TS3New && isThisTS4)))
                     {
                         isReadOnly = false;
                         if (FullLoad)
                         {
                             SimsModPackage tmp = SimsMod.ToSimsModPackage();
                             tmp.CheckIntegrityResources();
-                            if (tmp.Categories == PackageCategoryEnum.UnknownSratch) isReadOnly = true;
+                            if (tmp.Categories == PackageCategoriesEnum.ErorPackage) isReadOnly = true;
                         }
                     }
                     else isReadOnly = true;
@@ -147,7 +148,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             {
                 SimsModPackage SMP = SimsMod.ToSimsModPackage();
                 if (isGameFile) return MainModTypeEnum.GameFile;
-                if (isReadOnly|| SimsMod.Categories == PackageCategoryEnum.UnknownSratch) return MainModTypeEnum.NotAnalyzed;
+                if (isReadOnly|| SimsMod.Categories == (int)PackageCategoriesEnum.ErorPackage) return MainModTypeEnum.NotAnalyzed;
                 if (!isReadOnly && !isFilesCopys && !isFilesConflicts) return MainModTypeEnum.NormalFile;
                 if (SMP.ResourceList.Count == 0 || SMP.AboutFile.Length == 0) return MainModTypeEnum.Empty;
                 if (isFilesCopys) tmp |= MainModTypeEnum.CopyFile;
@@ -163,7 +164,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
         {
             if (isFilesConflicts)
             {
-                int ConflictMod = (from x in FilesConflictsResource.Keys where !x.isReadOnly select x).Count();
+                int ConflictMod = (from x in FilesConflictsResource.Keys where !x.isGameFile select x).Count();
                 int ConflictGame = (from x in FilesConflictsResource.Keys where x.isGameFile select x).Count();
                 if (ConflictMod > 0 && ConflictGame > 0) ConflictType = ConflictTypeModEnum.ConflictMod | ConflictTypeModEnum.ConflictGame;
                 else if (ConflictMod > 0) ConflictType = ConflictTypeModEnum.ConflictMod;
