@@ -1,4 +1,3 @@
-using PribeTo.Helpers;
 using PribeTo.SimsViewer;
 using ModConflictDetector.Web;
 using System;
@@ -10,8 +9,6 @@ using System.Windows.Navigation;
 using PribeTo.Enums;
 using System.Diagnostics;
 using PribeTo.SimsMods.Interfaces;
-using PribeTo.SimsAuras.Interfaces;
-using ModConflictDetector.Enums;
 using ModConflictDetector.Settings;
 
 namespace ModConflictDetector

@@ -15,12 +15,10 @@ using System.Linq;
 using Exception = ModConflictDetector.Exceptions.Exception;
 using ModConflictDetector.Web;
 using ModConflictDetector.Handlers;
-using PribeTo.Xml;
 using System.Xml.Serialization;
 using System.Threading;
 using ModConflictDetector.Translation;
 using System.Globalization;
-using ModConflictDetector.Engine;
 
 namespace ModConflictDetector
 {

@@ -11,7 +11,6 @@ using System.Security.AccessControl;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using static PribeTo.API.NativeMethods;
 
 using CM = System.Windows.Forms.ContextMenuStrip;
 using WS = System.Windows.Forms;

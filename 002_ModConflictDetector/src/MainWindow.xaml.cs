@@ -9,7 +9,6 @@ using ModConflictDetector.ModAnalyzer;
 using ModConflictDetector.ModAnalyzer.Infos;
 using ModConflictDetector.Settings;
 using ModConflictDetector.Translation;
-using ModConflictDetector.Update;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -70,8 +69,8 @@ namespace ModConflictDetector
             this.Title = $"{"A_NameProgram".String()} {App.Version}";
             this.LastScan.Content = "U11_s_s_s2".String(ClassSettings.LastScan > 0 ? new DateTime(ClassSettings.LastScan).ToString("d MMMM yyyy, HH:mm:ss", App.Languages.Language) : "U14_s_s_s9".String());
 
-            GameAnalyzer.Game.GetDirectoreGame += Game_GetDirectoreGame;
-            GameAnalyzer.Game.CheckingImageGame();
+            ModAnalyzer.GameAnalyzer.Game.GetDirectoreGame += Game_GetDirectoreGame;
+            ModAnalyzer.GameAnalyzer.Game.CheckingImageGame();
             App.AppMainWindow = this;
          }
          catch (System.Exception ex) { ExtendedMessageBox.Show(ex.Message); }
@@ -133,7 +132,7 @@ namespace ModConflictDetector
       public void StartMainLoadFileLoad(bool Reboot = false)
       {
          if (!(Reboot && OldResult != null))
-            OldResult = App.StartScanWindow.ShowDialog(ModAnalyzer.Enums.TypesEnum.mod);
+            OldResult = App.StartScanWindow.ShowDialog(ModAnalyzer.Enums.TypesEnum.Dir);
 
          if (OldResult != null)
          {
@@ -334,7 +333,7 @@ namespace ModConflictDetector
 
       private void Window_Loaded(object sender, RoutedEventArgs e)
       {
-         API.NativeMethods.SystemMenu.Add(this, 5, "U6_A_s1".String(), 1000);
+         PribeTo.API.NativeMethods.SystemMenu.Add(this, 5, "U6_A_s1".String(), 1000);
 
          App.MainSplashScreen.Hide();
 

@@ -83,7 +83,7 @@ namespace ModConflictDetector
         /// Returns null when the dialog was dismissed. It also returns null if the selected index
         /// matches none of the three tab values.
         /// </summary>
-        public Result ShowDialog(TypesEnum tps = TypesEnum.Folder)
+        public Result ShowDialog(TypesEnum tps = TypesEnum.Dir)
         {
             GetDefaultfolder();
             // Tab indexes are compared to TypesEnum casts throughout, so the tab order in the XAML
@@ -99,14 +99,14 @@ namespace ModConflictDetector
                 // Each checked box contributes its flag. For example, Normal mode with the default
                 // boxes gives FindDuplicates | FindConflict. The Folder tab then ORs in
                 // RecursiveSearch when "Search in subfolders" is checked.
-                OptionsEnum Flag = ((IsScanGame.IsChecked.Value ? OptionsEnum.ScanGame : 0) | (IsFindDuplicates.IsChecked.Value ? OptionsEnum.FindDuplicates : 0) | (IsSearchСonflict.IsChecked.Value ? OptionsEnum.FindConflict : 0)
+                OptionsEnum Flag = ((IsScanGame.IsChecked.Value ? OptionsEnum.IsScanGame : 0) | (IsFindDuplicates.IsChecked.Value ? OptionsEnum.FindDuplicates : 0) | (IsSearchСonflict.IsChecked.Value ? OptionsEnum.SearchСonflict : 0)
                     | (FullMode.IsChecked.Value ? OptionsEnum.FullMode : 0));
 
-                if (TabControlMain.SelectedIndex == (int)TypesEnum.Folder)//***Локально
+                if (TabControlMain.SelectedIndex == (int)TypesEnum.Dir)//***Локально
                 {
                     return new Result()
                     {
-                        Type = TypesEnum.Folder,
+                        Type = TypesEnum.Dir,
                         Reply = new ResultType_Dir()
                         {
                             Dir = Dir_MainDir.Text,
@@ -148,7 +148,7 @@ namespace ModConflictDetector
                         {
                             Dir = File_Dir.Text,
                             File = File_MainFile.Text,
-                            Options = (Flag | (!File_ScanFolder.IsChecked.Value ? OptionsEnum.ScanFolder : 0))
+                            Options = (Flag | (!File_ScanFolder.IsChecked.Value ? OptionsEnum.NoDir : 0))
                         }
                     };
                 }
@@ -163,7 +163,7 @@ namespace ModConflictDetector
         private void Start_Click(object sender, RoutedEventArgs e)
         {
             #region Локально
-            if (TabControlMain.SelectedIndex == (int)TypesEnum.Folder)//***Локально
+            if (TabControlMain.SelectedIndex == (int)TypesEnum.Dir)//***Локально
             {
                 if (Directory.Exists(Dir_MainDir.Text))
                 {
@@ -227,7 +227,7 @@ namespace ModConflictDetector
         private void TabControlMain_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var tb = sender as TabControl;
-            if (tb.SelectedIndex == (int)TypesEnum.Folder)
+            if (tb.SelectedIndex == (int)TypesEnum.Dir)
             {
                 Width = 500;
                 Height = 300;
@@ -264,7 +264,7 @@ namespace ModConflictDetector
         {
             foreach (var sl in PribeTo.FileSystem.Files.SelectFiles("The Sims Package (*.package)|*.package|All files (*.*)|*.*", DialogFilesOptionsEnum.Multiselect))
             {
-                new ModInfo(sl);
+                new ModInfo(sl, false, false);
                 TabItemFiles_ListView.Items.Add(new ModInfoPreview()
                 {
                     Path = sl,

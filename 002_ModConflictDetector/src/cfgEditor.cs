@@ -8,12 +8,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using System.IO;
-using PribeTo.Helpers;
-using PribeTo.SpecialFiles;
 using PribeTo.SimsMods;
 using PribeTo.FileSystem;
 using PribeTo.Enums;
-using PribeTo.SimsAuras.Interfaces;
 
 namespace ModConflictDetector
 {

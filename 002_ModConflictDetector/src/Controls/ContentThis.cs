@@ -1,5 +1,4 @@
 using System;
-using PribeTo.Extended;
 using ModConflictDetector.ModAnalyzer.Infos;
 using ModConflictDetector.Translation;
 

@@ -14,12 +14,10 @@ namespace ModConflictDetector.Controls
     using PribeTo.Controls;
     using PribeTo.Enums;
     using PribeTo.FileSystem;
-    using PribeTo.Settings;
     using PribeTo.SimsMods.Enums;
     using ModConflictDetector.ModAnalyzer.Infos;
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics.Eventing.Reader;
     using System.Linq;
     using System.Threading;
     using System.Windows;
@@ -249,8 +247,8 @@ namespace ModConflictDetector.Controls
                         FunctionsGroup_Disabling.IsEnabled = true;
                         FunctionsGroup_Disabling.IsChecked = true;
                     }
-                    else if (ItemsWithTypeSelected[0].Tag.SimsMod.TypeISimsMod == TypeISimsModEnum.Unknown &&
-                        ItemsWithTypeSelected[0].Tag.SimsMod.ExtType == ExtensionsTypeFile.package && !ItemsWithTypeSelected[0].Tag.isGameFile)
+                    else if (ItemsWithTypeSelected[0].Tag.SimsMod.TypeISimsMod == TypeISimsModEnum.Package &&
+                        ItemsWithTypeSelected[0].Tag.SimsMod.ExtType == ExtensionsTypeFile.Package && !ItemsWithTypeSelected[0].Tag.isGameFile)
                     {
                         FunctionsGroup_Disabling.IsEnabled = true;
                         FunctionsGroup_Disabling.IsChecked = false;
@@ -548,7 +546,7 @@ namespace ModConflictDetector.Controls
                 // With several items, each action shows if at least one selected item qualifies.
                 // Activate needs a disabled item, and Deactivate needs a non-game .package.
                 List<ContentThis> arrActivate = ItemsWithTypeSelected.FindAll(x => x.Tag.SimsMod.Categories == Categories.Disabled);
-                List<ContentThis> arrDeactivate = ItemsWithTypeSelected.FindAll(x => x.Tag.SimsMod.ExtType == ExtensionsTypeFile.package && !x.Tag.isGameFile);
+                List<ContentThis> arrDeactivate = ItemsWithTypeSelected.FindAll(x => x.Tag.SimsMod.ExtType == ExtensionsTypeFile.Package && !x.Tag.isGameFile);
 
                 if (arrDeactivate.Count > 0)
                 {
@@ -605,7 +603,7 @@ namespace ModConflictDetector.Controls
                 {
                     foreach (var item in ItemsWithTypeSelected)
                     {
-                        if (item.Tag.SimsMod.ExtType == ExtensionsTypeFile.package && !item.Tag.isGameFile)
+                        if (item.Tag.SimsMod.ExtType == ExtensionsTypeFile.Package && !item.Tag.isGameFile)
                             item.Tag.Disabling();
                     }
                     this.ContextMenuEnd();

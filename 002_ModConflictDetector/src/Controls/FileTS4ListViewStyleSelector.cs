@@ -21,25 +21,25 @@ namespace ModConflictDetector.Controls
         {
             ModInfo modInfo = ((ContentThis)(item)).Tag;
 
-            if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.S4)
+            if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.Package)
             {
-                if (modInfo.SimsMod.Categories == (int)PS4CategoriesEnum.BrokenFile) { return BrokenFile; }
-                if (modInfo.MainFileType == MainModTypeEnum.Mod) { return NormalFile; }
-                if (!(modInfo.SimsMod.Categories == (int)PS4CategoriesEnum.Other || ((modInfo.SimsMod.Categories == (int)PS4CategoriesEnum.DefaultReplacement) && (modInfo.isThisTS4)))) { return AnotherGame; }
+                if (modInfo.SimsMod.Categories == (int)PackageCategoriesEnum.ErorPackage) { return BrokenFile; }
+                if (modInfo.MainFileType == MainModTypeEnum.NormalFile) { return NormalFile; }
+                if (!(modInfo.SimsMod.Categories == (int)PackageCategoriesEnum.TS4 || ((modInfo.SimsMod.Categories == (int)PackageCategoriesEnum.TS3New) && (modInfo.isThisTS4)))) { return AnotherGame; }
                 if (modInfo.isFilesConflicts) { return Conflict; }
                 if (modInfo.isFilesCopys) { return CopyFile; }
-                if (modInfo.MainFileType == MainModTypeEnum.GraphicsCache) { return GameFile; }
+                if (modInfo.MainFileType == MainModTypeEnum.GameFile) { return GameFile; }
             }
-            else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.S3)
+            else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.ScriptMod)
             {
-                if (modInfo.SimsMod.Categories == (int)PS3CategoriesEnum.BrokenFile) { return BrokenFile; }
-                if ((modInfo.SimsMod.Categories == (int)PS3CategoriesEnum.ProblematicModfilesNotInModFolder) ||
-                    (modInfo.SimsMod.Categories == (int)PS3CategoriesEnum.ProblematicModfilesDuplicatedRCOLChunkIDsFound)) { return ProblematicScripts; }
+                if (modInfo.SimsMod.Categories == (int)ScriptCategoriesEnum.ErrorScript) { return BrokenFile; }
+                if ((modInfo.SimsMod.Categories == (int)ScriptCategoriesEnum.RequiresExtraction) ||
+                    (modInfo.SimsMod.Categories == (int)ScriptCategoriesEnum.IncorrectContents)) { return ProblematicScripts; }
                 return NormalFile;
             }
-            else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.SCreator)
+            else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.Other)
             {
-                if (modInfo.SimsMod.Categories == (int)PSCreatorCategoriesEnum.OtherFileTypes) { return NormalFile; }
+                if (modInfo.SimsMod.Categories == (int)OtherCategoriesEnum.Cfg) { return NormalFile; }
                 return Other;
             }
             else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.Disabled)

@@ -2,14 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PribeTo.Controls;
-using PribeTo.Extended;
-using ModConflictDetector.GUI.Editors;
-using ModConflictDetector.GUI.Folders;
-using ModConflictDetector.GUI.Settings;
 using ModConflictDetector.Settings;
-using ModConflictDetector.WatchDog;
 using ModConflictDetector.Web;
-using LE = PribeTo.Extended.LocalExtensions;
 
 namespace ModConflictDetector.Controls
 {

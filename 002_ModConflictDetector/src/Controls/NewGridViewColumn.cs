@@ -5,8 +5,6 @@ using PribeTo.Controls;
 using System.Windows.Media;
 using System.ComponentModel;
 using System.Collections;
-using PribeTo.Controls.TagObject;
-using PribeTo.Extended;
 using System.Collections.Generic;
 using System.Windows.Data;
 

@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Threading;
 
 using PribeTo;
-using PribeTo.SystemMethods;
+using SystemInfo = PribeTo.SystemMethods.SystemInfo;
 
 namespace ModConflictDetector.Exceptions {
     public partial class Exception:Window {

@@ -12,7 +12,6 @@ using System.Windows.Controls;
 
 using PribeTo;
 using PribeTo.Controls;
-using PribeTo.FileExtensions;
 using PribeTo.FileSystem;
 
 namespace ModConflictDetector.Settings {

@@ -1,8 +1,8 @@
 namespace System
 {
-    public class T
+    public static class T
     {
-        public static string String(string s, params object[] f)
+        public static string String(this string s, params object[] f)
         {
             if (ModConflictDetector.Translation.Translation.Languages == null)
             {

@@ -1,30 +1,30 @@
-using ModConflictDetector.Controls.ContentThis;
+using static ModConflictDetector.Controls.ContentThis;
 using ModConflictDetector.ModAnalyzer.Infos;
 using System;
 
 namespace ModConflictDetector.Translation
 {
-    public class TransferProcessing
+    public static class TransferProcessing
     {
         private static string SrtingMainModTypeEnum(MainModTypeEnum FT)
         {
             switch (FT)
             {
-                case MainModTypeEnum.InvokerBordel:
+                case MainModTypeEnum.NormalFile:
                     return T.String("s_s_s2");
-                case MainModTypeEnum.InvokerGarden:
+                case MainModTypeEnum.NotAnalyzed:
                     return T.String("s_s_s4");
-                case MainModTypeEnum.InvokerInAlien:
+                case MainModTypeEnum.CopyFile:
                     return T.String("s_s_s5");
-                case MainModTypeEnum.InvokerInAdoption:
+                case MainModTypeEnum.ConflictGame:
                     return T.String("s_s_s9");
-                case MainModTypeEnum.InvokerInDangerous:
+                case MainModTypeEnum.ConflictMods:
                     return T.String("U7_s_s_s3");
-                case MainModTypeEnum.InvokerInPresent:
+                case MainModTypeEnum.GameFile:
                     return T.String("s_s_s14");
-                case MainModTypeEnum.InvokerInStepstep:
+                case MainModTypeEnum.Empty:
                     return T.String("U5_s_s_s5");
-                case MainModTypeEnum.Unknown:
+                case MainModTypeEnum.None:
                     return T.String("U7_s_s_s3");
                 default:
                     return T.String("s_s_s15");
@@ -72,7 +72,7 @@ namespace ModConflictDetector.Translation
             }
         }
 
-        public static string GetSringMainModTypeEnum(MainModTypeEnum FT)
+        public static string GetSringMainModTypeEnum(this MainModTypeEnum FT)
         {
             string resur = string.Empty;
 
@@ -89,12 +89,12 @@ namespace ModConflictDetector.Translation
             return resur;
         }
 
-        public static string GetSringTypeModEnum(int FT)
+        public static string GetSringTypeModEnum(this int FT)
         {
             return SrtingTypeModEnum(FT);
         }
 
-        public static string GetSringFileSize(long FS)
+        public static string GetSringFileSize(this long FS)
         {
             if (FS < 1024)
             {
@@ -114,7 +114,7 @@ namespace ModConflictDetector.Translation
             }
         }
 
-        public static string GetSringFileType(VisualGroupConflicts FT)
+        public static string GetSringFileType(this VisualGroupConflicts FT)
         {
             switch (FT)
             {
@@ -122,7 +122,7 @@ namespace ModConflictDetector.Translation
                     return T.String("U2_s_s_s1");
                 case VisualGroupConflicts.Copy:
                     return T.String("U2_s_s_s2");
-                case VisualGroupConflicts.No_Conflict:
+                case VisualGroupConflicts.none:
                     return T.String("U2_s_s_s3");
                 default:
                     return T.String("U2_s_s_s3");

@@ -36,7 +36,7 @@ namespace ModConflictDetector.Web
                         $"IDMAC={Get32MacAddresses()}&" +
                         $"OSVersion={Environment.OSVersion.Version.ToString()}&" +
                         $"SWLanguage={App.Languages.LanguageString}&" +
-                        $"OSLanguage={NativeMethods.GetSystemDefaultLocale.GetSystemDefaultLocaleName(OSCategory.OSLangNameA)}&" +
+                        $"OSLanguage={PribeTo.API.NativeMethods.GetSystemDefaultLocale.GetSystemDefaultLocaleName(OSCategory.OSLangNameA)}&" +
                         $"SWVersion={App.Version}";
 
                     client.UploadStringCompleted += Client_UploadStringCompleted;
