@@ -378,7 +378,7 @@ namespace ModConflictDetector
 
         public static void PerformClick(this System.Windows.Documents.Hyperlink btn)
         {
-            btn.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
+            btn.RaiseEvent(new RoutedEventArgs(System.Windows.Documents.Hyperlink.ClickEvent));
         }
 
         public static void RemoveBalloonTipClickedEvent(this NotifyIcon nf)

@@ -653,7 +653,7 @@ namespace ModConflictDetector
 
       private void Grid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
       {
-         ModConflictDetector.App.SettingWindow.MainTabControl.SelectedIndex = 5;
+         ModConflictDetector.App.SettingWindow.MainTabControl.SelectedIndex = 4;
          App.SettingWindow.ShowDialog();
       }
 

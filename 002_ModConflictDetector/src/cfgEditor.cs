@@ -130,6 +130,12 @@ namespace ModConflictDetector
             this.Hide();
         }
 
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            e.Cancel = true;
+            this.Hide();
+        }
+
         private void MainTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (Ago == true)
