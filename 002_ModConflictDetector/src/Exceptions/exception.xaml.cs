@@ -67,7 +67,7 @@ namespace ModConflictDetector.Exceptions {
 
         private void thisRestart_Click(object sender,RoutedEventArgs e) {
             res = true;
-            App.ThisMutex.Close();
+            App.ThisMutex?.Close();
             ThisProcess.ThisRestart();
         }
 
