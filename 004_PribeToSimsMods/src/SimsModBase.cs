@@ -81,7 +81,7 @@ namespace PribeTo.SimsMods
             {
                 if (_StreamFile == null)
                 {
-                    _StreamFile = AboutFile.Open(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete | FileShare.Inheritable);
+                    _StreamFile = (AboutFile ?? new FileInfo(ModFile)).Open(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete | FileShare.Inheritable);
                 }
                 return _StreamFile;
             }
@@ -166,11 +166,13 @@ namespace PribeTo.SimsMods
         {
             string rez = "";
             if (TypeISimsMod == TypeISimsModEnum.Package)
-            { rez += ToSimsModPackage().ToString(); }
+            { rez += ((object)ToSimsModPackage()).ToString(); }
             else if (TypeISimsMod == TypeISimsModEnum.ScriptMod)
-            { rez += ToSimsModScript().ToString(); }
+            { rez += ((object)ToSimsModScript()).ToString(); }
+            else if (TypeISimsMod == TypeISimsModEnum.Disabled)
+            { rez += ((object)ToSimsModDisabled()).ToString(); }
             else
-            { rez += ToSimsModOther().ToString(); }
+            { rez += ((object)ToSimsModOther()).ToString(); }
             return rez;
         }
         
@@ -178,7 +180,7 @@ namespace PribeTo.SimsMods
         private bool disposed = false;
         ~SimsModBase()
         {
-            Dispose();
+            Dispose(false);
         }
 
         public void Dispose()
@@ -216,6 +218,7 @@ namespace PribeTo.SimsMods
 
         public void SetStreamFile(FileStream fs)
         {
+            if (_StreamFile != fs) { _StreamFile?.Close(); }
             _StreamFile = fs;
         }
 

@@ -86,7 +86,7 @@ namespace PribeTo.SimsMods
 
         public void CheckIntegrityResources()
         {
-            Parallel.For(0, ResourceList.Count, new ParallelOptions { MaxDegreeOfParallelism = System.Environment.ProcessorCount }, u =>
+            Parallel.For(0, ResourceList?.Count ?? 0, new ParallelOptions { MaxDegreeOfParallelism = System.Environment.ProcessorCount }, u =>
             {
                 if ((ResourceList[u].StreamOffset + ResourceList[u].FileSize) > StreamFile.Length)
                 {

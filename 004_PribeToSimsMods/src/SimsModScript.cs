@@ -53,11 +53,11 @@ namespace PribeTo.SimsMods
                 {
                     try
                     {
-                        if (Files.Exists(x => x.Split('.')[1].ToLower() == "package"))
+                        if (Files.Exists(x => Path.GetExtension(x).ToLower() == ".package"))
                         {
                             _Categories = ScriptCategoriesEnum.RequiresExtraction;
                         }
-                        else if (Files.Exists(x => x.Split('.')[1].ToLower() == "pyo" || x.Split('.')[1].ToLower() == "py"))
+                        else if (Files.Exists(x => Path.GetExtension(x).ToLower() == ".pyo" || Path.GetExtension(x).ToLower() == ".py"))
                         {
                             _Categories = ScriptCategoriesEnum.NormalScript;
                         }
@@ -82,14 +82,15 @@ namespace PribeTo.SimsMods
             string baseDir = Path.GetFullPath(dir + '\\');
             foreach (var item in xf)
             {
-                if (item.Key.Split('.')[1].ToLower() == extension)
+                if (Path.GetExtension(item.Key).ToLower() == "." + extension)
                 {
                     string target = Path.GetFullPath(dir + '\\' + item.Key);
                     if (!target.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
                     { continue; }
                     using (FileStream fs = new FileStream(target, FileMode.Create))
+                    using (Stream entry = item.OpenEntryStream())
                     {
-                        item.OpenEntryStream().CopyTo(fs);
+                        entry.CopyTo(fs);
                     }
                 }
             }

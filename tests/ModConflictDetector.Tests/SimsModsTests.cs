@@ -66,6 +66,8 @@ namespace ModConflictDetector.Tests
                 {
                     Assert.Equal((int)PackageCategoriesEnum.TS3, old.Categories);
                     Assert.Null(old.ToSimsModPackage().ResourceList);
+                    old.ToSimsModPackage().CheckIntegrityResources();
+                    Assert.Equal((int)PackageCategoriesEnum.TS3, old.Categories);
                     Assert.Equal(Categories.Unknown, neu.Categories);
                     Assert.Single(neu.ToSimsModPackage().ResourceList);
                 }
@@ -124,8 +126,9 @@ namespace ModConflictDetector.Tests
             {
                 TestFiles.Package(t.File("inner.package"), 1, 0, (1u, 0u, 1ul, Payload(10, 0), "raw"));
                 byte[] inner = File.ReadAllBytes(t.File("inner.package"));
-                TestFiles.Zip(t.File("py.ts4script"), ("main.py", TestFiles.Bytes("print(1)")));
-                TestFiles.Zip(t.File("pk.ts4script"), ("inner.package", inner));
+                // a folder entry and names with several dots
+                TestFiles.Zip(t.File("py.ts4script"), ("lib/", new byte[0]), ("main.cpython.py", TestFiles.Bytes("print(1)")));
+                TestFiles.Zip(t.File("pk.ts4script"), ("lib/", new byte[0]), ("inner.v2.package", inner));
                 Directory.CreateDirectory(t.File("out"));
                 using (var py = SimsModBase.FileOpen(t.File("py.ts4script")))
                 using (var pk = SimsModBase.FileOpen(t.File("pk.ts4script")))
@@ -135,7 +138,7 @@ namespace ModConflictDetector.Tests
                     Assert.Equal(Categories.Evaluated, pk.Categories);
                     pk.ToSimsModScript().SaveExtract(t.File("out"), "package");
                 }
-                Assert.Equal(inner, File.ReadAllBytes(Path.Combine(t.File("out"), "inner.package")));
+                Assert.Equal(inner, File.ReadAllBytes(Path.Combine(t.File("out"), "inner.v2.package")));
             }
         }
 
@@ -155,6 +158,7 @@ namespace ModConflictDetector.Tests
                 {
                     Assert.Equal(TypeISimsModEnum.Disabled, dis.TypeISimsMod);
                     Assert.Equal(Categories.Disabled, dis.Categories);
+                    Assert.Equal(typeof(SimsModDisabled).FullName, dis.ToString());
                     dis.ToSimsModDisabled().UnDisabling();
                 }
                 Assert.False(File.Exists(t.File("a.package.disable")));
