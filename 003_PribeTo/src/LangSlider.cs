@@ -29,7 +29,7 @@ namespace PribeTo
         public static string T(string text, params string[] par)
         {
             string alltext = "";
-            string pattern = "^" + text + "=\"(.*)\"";
+            string pattern = "^" + Regex.Escape(text) + "=\"(.*)\"";
             string alltext2 = Regex.Match(langText, pattern, RegexOptions.Multiline).Groups[1].ToString();
             if (alltext2.Length != 0)
             {

@@ -32,6 +32,10 @@ namespace PribeTo
                 {
                     return false;
                 }
+                finally
+                {
+                    channelService.Abort();
+                }
             }
         }
 

@@ -28,6 +28,7 @@ namespace PribeTo
                 if (false == l1.Contains(Section))
                 {
                     l1.Add(Section);
+                    Sections = l1.ToArray();
                     Content[Section] = Col;
                 }
             }

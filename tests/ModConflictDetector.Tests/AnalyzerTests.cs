@@ -55,7 +55,8 @@ namespace ModConflictDetector.Tests
             var a = Open(Pkg("a.package", 1, 2));
             var b = Open(Pkg("b.package", 1, 3));
             var c = Open(Pkg("c.package", 4));
-            Scan(a, b, c).AnalysisFiles(true, true);
+            var empty = Open(Pkg("empty.package"));
+            Scan(a, b, c, empty).AnalysisFiles(true, true);
 
             Assert.Equal(new[] { b }, a.FilesConflictsResource.Keys);
             Assert.Equal(new[] { Key1 }, a.GetConflictResourceFoFile(b).Select(r => r.GetResourceString()));
@@ -65,6 +66,7 @@ namespace ModConflictDetector.Tests
             Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
             Assert.Equal(MainModTypeEnum.ConflictMods, b.MainFileType);
             Assert.Equal(MainModTypeEnum.NormalFile, c.MainFileType);
+            Assert.Equal(MainModTypeEnum.Empty, empty.MainFileType);
         }
 
         [Fact]
@@ -106,6 +108,17 @@ namespace ModConflictDetector.Tests
             Scan(a, copy).AnalysisFiles(false, true);
             Assert.False(a.isFilesCopys || copy.isFilesCopys);
             Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
+
+            // the same name in another folder, other content: a conflict, not a copy
+            Directory.CreateDirectory(dir.File("sub"));
+            string other = Path.Combine("sub", "a.package");
+            TestFiles.Package(dir.File(other), 1, 0, (T, 0u, 1ul, TestFiles.Bytes("other"), "raw"));
+            a = Open("a.package");
+            var sameName = Open(other);
+            Scan(a, sameName).AnalysisFiles(true, true);
+            Assert.False(a.isFilesCopys || sameName.isFilesCopys);
+            Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
+            Assert.False(PribeTo.ObvoTra.TwoFiles.IsIdentical(dir.File("a.package"), dir.File(other)));
         }
 
         [Fact]

@@ -103,5 +103,15 @@ namespace ModConflictDetector.Tests
                 Assert.All(links, l => Assert.True(Uri.IsWellFormedUriString(l, UriKind.Absolute), $"{lang}: {l}"));
             }
         }
+
+        // PribeTo's .lang lookup (the text Lang loads, set here as Lang would leave it): a key is matched as plain text
+        [Fact]
+        public void LangSliderKeysWithRegexCharactersMatchThemselves()
+        {
+            typeof(PribeTo.LangSlider).GetField("langText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, "Open (file)=\"Open {0}\"\nOpenXfile=\"wrong\"\nOpen.file=\"Open file\"");
+            Assert.Equal("Open a.cfg", PribeTo.LangSlider.T("Open (file)", "a.cfg"));
+            Assert.Equal("Open file", PribeTo.LangSlider.T("Open.file"));
+        }
     }
 }

@@ -14,8 +14,8 @@ namespace PribeTo.FileSystem
         /// <returns></returns>
         public static bool IsIdentical(FileStream fs1, FileStream fs2)
         {
-            // если имена файлов одинаковы, то файлы идентичны, а иначе переходим к проверке дальше
-            if (Path.GetFileName(fs1.Name) == Path.GetFileName(fs2.Name))
+            // если это один и тот же файл, то файлы идентичны, а иначе переходим к проверке дальше
+            if (Path.GetFullPath(fs1.Name) == Path.GetFullPath(fs2.Name))
             {
                 return true;
             }

@@ -3,13 +3,12 @@ namespace PribeTo.ObvoTra {
     using System.IO;
 
     public class TwoFiles {
-        // 2 פיים מגיעים זהים אם שמותיהם זהים
+        // 2 קבצים זהים אם תוכנם זהה
         public static bool IsIdentical(String file1, String file2, Stream fs1 = null, Stream fs2 = null) {
             if (file1 == file2) return true;
 
-            // Files sharing a name in different folders count as identical without any content
-            // check.
-            if (System.IO.Path.GetFileName(file1) == System.IO.Path.GetFileName(file2)) return true;
+            // The same file reached by another spelling of its path is identical to itself.
+            if (System.IO.Path.GetFullPath(file1) == System.IO.Path.GetFullPath(file2)) return true;
 
             int byte1, byte2;
             FileInfo fi1 = new FileInfo(file1);

@@ -35,7 +35,7 @@ namespace PribeTo.RegisterGame
             {
                 return null;
             }
-            string install_dir = igears.GetValue(TS == TypeGame.TS2 ? "Folder" : "Install Dir").ToString();
+            string install_dir = igears.GetValue(TS == TypeGame.TS2 ? "Folder" : "Install Dir")?.ToString();
             igears.Close();
             return install_dir;
         }
@@ -50,7 +50,7 @@ namespace PribeTo.RegisterGame
             RegistryKey igears = Registry.LocalMachine.OpenSubKey(key);
             if (igears == null)
                 return "0";
-            string geti = igears.GetValue("Locale").ToString();
+            string geti = igears.GetValue("Locale", "0").ToString();
             igears.Close();
             return geti;
         }
@@ -114,7 +114,9 @@ namespace PribeTo.RegisterGame
                     p.StartInfo.UseShellExecute = false;
                     p = Process.Start("regedit.exe", "/e " + pathReg + " " + _game);
                     p.WaitForExit();
-                    Registry.LocalMachine.DeleteSubKeyTree(pathgame);
+                    // the section is removed only once its export is on disk
+                    if (pathgame.Length != 0 && File.Exists(str))
+                        Registry.LocalMachine.DeleteSubKeyTree(pathgame);
                     return;
                 }
                 catch
@@ -169,8 +171,9 @@ namespace PribeTo.RegisterGame
         /// <param name="game">ключ</param> 
         public static bool VerifyExistenceSection(string game)
         {
-            if (Registry.LocalMachine.OpenSubKey(game) == null)
-                return false;
+            using (RegistryKey igear = Registry.LocalMachine.OpenSubKey(game))
+                if (igear == null)
+                    return false;
             return true;
         }
 
@@ -203,7 +206,10 @@ namespace PribeTo.RegisterGame
                     return false;
             }
             else
+            {
+                igear.Close();
                 return false;
+            }
         }
     }
 }

@@ -95,25 +95,24 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             {
                 FileName = SimsMod.AboutFile.FullName
             };
-            Process PP = new Process { StartInfo = PSI };
+            // Start is false when the shell hands the file to a program that is already running.
+            using (Process PP = new Process { StartInfo = PSI })
             try
             {
-                PP.Start();
-                PP.WaitForExit();
+                if (PP.Start()) PP.WaitForExit();
             }
             catch
             {
                 try
                 {
-                    PP.Start();
-                    PP.WaitForExit();
+                    if (PP.Start()) PP.WaitForExit();
                 }
                 catch
                 {
                     ProcessStartInfo p = new ProcessStartInfo();
                     p.FileName = "rundll32.exe";
                     p.Arguments = $"shell32.dll,OpenAs_RunDLL {SimsMod.AboutFile.FullName}";
-                    Process.Start(p).WaitForExit();
+                    using (Process OpenAs = Process.Start(p)) OpenAs.WaitForExit();
                 }
             }
         }
@@ -149,8 +148,8 @@ namespace ModConflictDetector.ModAnalyzer.Infos
                 SimsModPackage SMP = SimsMod.ToSimsModPackage();
                 if (isGameFile) return MainModTypeEnum.GameFile;
                 if (isReadOnly|| SimsMod.Categories == (int)PackageCategoriesEnum.ErorPackage) return MainModTypeEnum.NotAnalyzed;
-                if (!isReadOnly && !isFilesCopys && !isFilesConflicts) return MainModTypeEnum.NormalFile;
                 if (SMP.ResourceList.Count == 0 || SMP.AboutFile.Length == 0) return MainModTypeEnum.Empty;
+                if (!isReadOnly && !isFilesCopys && !isFilesConflicts) return MainModTypeEnum.NormalFile;
                 if (isFilesCopys) tmp |= MainModTypeEnum.CopyFile;
                 if (ConflictType.HasFlag(ConflictTypeModEnum.ConflictGame)) tmp |= MainModTypeEnum.ConflictGame;
                 if (ConflictType.HasFlag(ConflictTypeModEnum.ConflictMod)) tmp |= MainModTypeEnum.ConflictMods;
@@ -198,7 +197,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             ThisTheSims4.FTTS4.Remove(SimsMod.AboutFile);
         }
 
-        public string ToString()
+        public override string ToString()
         {
             return string.Empty + $"ConflictType: {ConflictType.ToString()}{Environment.NewLine}" +
                 $"isFilesConflicts: {isFilesConflicts}{Environment.NewLine}"+

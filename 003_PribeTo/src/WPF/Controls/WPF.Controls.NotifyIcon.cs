@@ -27,7 +27,8 @@ namespace PribeTo.WPF.Controls
             }
             set
             {
-                baseni.Icon = new System.Drawing.Icon(System.Windows.Application.GetResourceStream(value).Stream);
+                using (var stream = System.Windows.Application.GetResourceStream(value).Stream)
+                    baseni.Icon = new System.Drawing.Icon(stream);
                 _Icon = value;
             }
         }
@@ -40,6 +41,9 @@ namespace PribeTo.WPF.Controls
             baseni = new System.Windows.Forms.NotifyIcon();
             baseni.MouseMove += Baseni_MouseMove;
             baseni.Visible = true;
+            // the tray icon goes with the application
+            if (System.Windows.Application.Current != null)
+                System.Windows.Application.Current.Exit += (s, e) => baseni.Dispose();
         }
 
         private void Baseni_MouseMove(object sender, MouseEventArgs e)
