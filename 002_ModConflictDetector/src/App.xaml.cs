@@ -383,7 +383,7 @@ namespace ModConflictDetector
 
         public static void RemoveBalloonTipClickedEvent(this NotifyIcon nf)
         {
-            var field = typeof(System.Windows.Controls.Control).GetField("BalloonTipClicked", BindingFlags.Static | BindingFlags.NonPublic);
+            var field = typeof(NotifyIcon).GetField("EVENT_BALLOONTIPCLICKED", BindingFlags.Static | BindingFlags.NonPublic);
             if (field is object)
             {
                 var val = field.GetValue(nf);
@@ -394,7 +394,7 @@ namespace ModConflictDetector
 
         public static void RemoveBalloonTipClosedEvent(this NotifyIcon nf)
         {
-            var field = typeof(System.Windows.Controls.Control).GetField("BalloonTipClosed", BindingFlags.Static | BindingFlags.NonPublic);
+            var field = typeof(NotifyIcon).GetField("EVENT_BALLOONTIPCLOSED", BindingFlags.Static | BindingFlags.NonPublic);
             if (field is object)
             {
                 var val = field.GetValue(nf);

@@ -19,13 +19,13 @@ namespace ModConflictDetector
 {
     public class ExtendedGridSplitter : GridSplitter
     {
-        public ExtendedGridSplitter()
+        static ExtendedGridSplitter()
         {
             EventManager.RegisterClassHandler(typeof(ExtendedGridSplitter), Thumb.DragDeltaEvent,
                                               new DragDeltaEventHandler(OnDragDelta));
         }
 
-        void OnDragDelta(object sender, DragDeltaEventArgs e)
+        static void OnDragDelta(object sender, DragDeltaEventArgs e)
         {
             e.Handled = !ClassSettings.SizeAreas;
         }

@@ -210,7 +210,7 @@ namespace ModConflictDetector
          if (Exceptions.Exception.NewException(e.e))
             throw e.e;
          else
-            Reset();
+            Dispatcher.Invoke(Reset); // raised on the scan's worker thread
       }
 
       private void MainLoadFile_SelectedModeDirectory(object sender, ModAnalyzer.Handlers.SelectedModeDirectoryEventArgs e)

@@ -222,10 +222,11 @@ namespace ModConflictDetector
         /// <summary>
         /// Files gets a larger window, and the other tabs get 500 by 300. The window is then
         /// centred on the primary screen. SelectionChanged is a routed event, so selection changes
-        /// in the file list and the mask combo box bubble up to this handler too.
+        /// in the file list and the mask combo box bubble up to this handler too; those are ignored.
         /// </summary>
         private void TabControlMain_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.OriginalSource != sender) return;
             var tb = sender as TabControl;
             if (tb.SelectedIndex == (int)TypesEnum.Dir)
             {
@@ -244,8 +245,8 @@ namespace ModConflictDetector
             }
             double fhieint = SystemParameters.FullPrimaryScreenHeight; // Высота
             double fwidth = SystemParameters.FullPrimaryScreenWidth;   // Ширина
-            Top = (fhieint - ActualHeight) / 2;
-            Left = (fwidth - ActualWidth) / 2;
+            Top = (fhieint - Height) / 2;
+            Left = (fwidth - Width) / 2;
         }
         #region Группа файлов
         /// <summary>

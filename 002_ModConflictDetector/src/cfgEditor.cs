@@ -45,7 +45,7 @@ namespace ModConflictDetector
                     MainStreamWriter.Close();
                     MainFileStream.Close();
                 }
-                else
+                else if (MainFileStream != null)
                 {
                     MainFileStream.Close();
                     System.IO.File.Delete(File);
@@ -69,7 +69,7 @@ namespace ModConflictDetector
                 }
                 else
                 {
-                    MainFileStream.Close();
+                    MainFileStream?.Close();
                 }
             }
         }
@@ -81,6 +81,9 @@ namespace ModConflictDetector
         /// <param name="newF">TRUE - создать новый файл / FALSE - открыть существующий</param>
         public void Open(string file, bool newF = false)
         {
+            // nothing from an earlier file: New and OpenFile close only what this call opened and saved
+            MainFileStream = null;
+            MainStreamWriter = null;
             try
             {
                 MainFileStream = new FileStream(file, newF ? FileMode.Create : FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);

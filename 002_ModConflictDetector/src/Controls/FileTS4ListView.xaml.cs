@@ -179,7 +179,7 @@ namespace ModConflictDetector.Controls
             string[] SelectedItemForFilter = MainSelectedDir.Split('|');
             string DirTofIle = (obj as ContentThis).Tag.SimsMod.AboutFile.DirectoryName.ToLower();
 
-            if (SelectedItemForFilter[1] == "*" && DirTofIle.Contains(SelectedItemForFilter[0].ToLower())) {
+            if (SelectedItemForFilter[1] == "*" && (DirTofIle + "\\").StartsWith(SelectedItemForFilter[0].ToLower().TrimEnd('\\') + "\\")) {
                 return true;
             } else if (SelectedItemForFilter[1] == "-" && DirTofIle == SelectedItemForFilter[0].ToLower()) {
                 return true;
@@ -683,8 +683,8 @@ namespace ModConflictDetector.Controls
             this.FilesDeleteCheck(0);
         }
         /// <summary>
-        /// With several items, ThisTS4 is called on every selected item, not only the Unknown ones
-        /// the menu counted.
+        /// With several items, ThisTS4 is called only on the unmarked Unknown items the menu
+        /// counted.
         /// </summary>
         private void MenuItem_ThisTS4_Click(object sender, RoutedEventArgs e)
         {
@@ -699,14 +699,16 @@ namespace ModConflictDetector.Controls
                 {
                     foreach (var item in ItemsWithTypeSelected)
                     {
-                        item.Tag.ThisTS4();
+                        if (item.Tag.SimsMod.Categories == Categories.Unknown && !item.Tag.isThisTS4)
+                            item.Tag.ThisTS4();
                     }
                     this.ContextMenuEnd();
                 }
             }
         }
         /// <summary>
-        /// With several items, ThisNoTS4 is called on every selected item, whatever its category.
+        /// With several items, ThisNoTS4 is called only on the marked Unknown items the menu
+        /// counted.
         /// </summary>
         private void MenuItem_ThisNoTS4_Click(object sender, RoutedEventArgs e)
         {
@@ -721,7 +723,8 @@ namespace ModConflictDetector.Controls
                 {
                     foreach (var item in ItemsWithTypeSelected)
                     {
-                        item.Tag.ThisNoTS4();
+                        if (item.Tag.SimsMod.Categories == Categories.Unknown && item.Tag.isThisTS4)
+                            item.Tag.ThisNoTS4();
                     }
                     this.ContextMenuEnd();
                 }

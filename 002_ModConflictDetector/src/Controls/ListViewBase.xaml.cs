@@ -28,11 +28,13 @@ namespace ModConflictDetector.Controls
 
                 _View = value as ViewBase;
 
-                //создаём сетку по подобразом
+                //создаём сетку по подобразом: колонка выбора, затем колонки переданного вида
 
-                var gv = new GridView();
+                var gv = _View as GridView ?? new GridView();
 
-                gv.Columns.Add((this.BaseLV.View as GridView).Columns[0]);
+                var check = (this.BaseLV.View as GridView).Columns[0];
+                (this.BaseLV.View as GridView).Columns.Remove(check);
+                gv.Columns.Insert(0, check);
 
 
                 this.BaseLV.View = gv;

@@ -133,11 +133,17 @@ namespace ModConflictDetector.Controls
             var MainListView1 = LocalExtensions.GetParent<ExtendedListView>(Header as DependencyObject);
             MainListView = (ExtendedListView)MainListView1;
 
+            // Loaded comes again each time the list re-enters the visual tree: subscribe once
+            MainListView.NulOrValueItemsSourceChanged
+                -= MainListView_NulOrValueItemsSourceChanged;
             MainListView.NulOrValueItemsSourceChanged
                 += MainListView_NulOrValueItemsSourceChanged;
 
             if (Filtering)
+            {
+                 MainListView.Filter -= MainListView_Filter;
                  MainListView.Filter += MainListView_Filter;
+            }
         }
 
         private bool MainListView_Filter(object sender)
@@ -168,6 +174,9 @@ namespace ModConflictDetector.Controls
         {
             if (this.Filtering)
             {
+                // a new list replaces the old one's filter entries
+                cm.Items.Clear();
+                DFilter.Clear();
                 var il = its as List<ContentThis>;
 
                 for (int i = 0; i < il.Count; i++)

@@ -6,7 +6,7 @@ namespace System
         {
             if (ModConflictDetector.Translation.Translation.Languages == null)
             {
-                return s;
+                return f.Length == 0 ? s : string.Format(s, f);
             }
             return ModConflictDetector.Translation.Translation.Languages.GetInLine_string(s, f);
         }

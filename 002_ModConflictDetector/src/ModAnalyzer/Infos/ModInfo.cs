@@ -272,22 +272,22 @@ namespace ModConflictDetector.ModAnalyzer.Infos
 
             startInfo.FileName = PC.AboutFile.FullName;
 
-            Process p = new Process();
-            p.StartInfo = startInfo;
             // The start is tried twice with the same settings. If both attempts throw, the shell's
-            // "Open with" dialog is shown instead. Every path waits for the opened process to
-            // exit, which blocks the calling thread.
+            // "Open with" dialog is shown instead. Every path that starts a new process waits for it
+            // to exit, which blocks the calling thread; Start is false when the shell hands the
+            // file to a program that is already running, and then there is nothing to wait for.
+            using (Process p = new Process { StartInfo = startInfo })
             try
             {
-                p.Start();
-                p.WaitForExit();
+                if (p.Start())
+                    p.WaitForExit();
             }
             catch
             {
                 try
                 {
-                    p.Start();
-                    p.WaitForExit();
+                    if (p.Start())
+                        p.WaitForExit();
                 }
                 catch
                 {
@@ -295,9 +295,10 @@ namespace ModConflictDetector.ModAnalyzer.Infos
                     proc.FileName = "rundll32.exe";
                     // The path is passed without quotes.
                     proc.Arguments = string.Format("shell32.dll,OpenAs_RunDLL {0}", PC.AboutFile.FullName);
-                    Process x = Process.Start(proc);
-
-                    x.WaitForExit();
+                    using (Process x = Process.Start(proc))
+                    {
+                        x.WaitForExit();
+                    }
                 }
             }
         }
@@ -378,13 +379,13 @@ namespace ModConflictDetector.ModAnalyzer.Infos
                 {
                     return MainModTypeEnum.NotAnalyzed;
                 }
-                else if (!isReadOnly && !isFilesCopys && !isFilesConflicts)
-                {
-                    return MainModTypeEnum.NormalFile;
-                }
                 else if (((HelpIsPackage.ResourceList.Count == 0) || (HelpIsPackage.AboutFile.Length == 0)))
                 {
                     return MainModTypeEnum.Empty;
+                }
+                else if (!isReadOnly && !isFilesCopys && !isFilesConflicts)
+                {
+                    return MainModTypeEnum.NormalFile;
                 }
 
                 if (isFilesCopys)
@@ -417,8 +418,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
         public void Disabling()
         {
             // The package is closed and PC set to null before the rename, so the open file does
-            // not block the move. Afterwards this instance has no PC, and any member that reads PC
-            // will fail.
+            // not block the move. Afterwards this instance has no PC; only Dispose still works.
             if (PC.ExtType == ExtensionsTypeFile.package &&
                 (!isGameFile))
             {
@@ -500,7 +500,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
         /// Показать строковую репрезентацию этого класса.
         /// </summary>
         /// <returns></returns>
-        public string ToString()
+        public override string ToString()
         {
             string TempString = string.Empty;
 
@@ -518,8 +518,8 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             if (disposing)
             {
                 // FilesConflictsResource is not cleared here; only PC and the copy list are
-                // released.
-                PC.Dispose();
+                // released. PC is already null after Disabling or UnDisabling.
+                PC?.Dispose();
                 PC = null;
                 FilesCopys?.Clear();
                 FilesCopys = null;

@@ -316,8 +316,8 @@ namespace ModConflictDetector.ModAnalyzer
                             // Called once per file after its comparisons are done.
                             FS[i1].FileTypesConflict();
 
-                            repo++;
-                            FindDuplicatesReportEvent?.Invoke(repo + rez);
+                            int done = Interlocked.Increment(ref repo);
+                            FindDuplicatesReportEvent?.Invoke(done + rez);
 
                         }
 
@@ -399,8 +399,8 @@ namespace ModConflictDetector.ModAnalyzer
 
                             FS[i1].FileTypesConflict();
 
-                            repo++;
-                            FindDuplicatesReportEvent?.Invoke(repo + rez);
+                            int done = Interlocked.Increment(ref repo);
+                            FindDuplicatesReportEvent?.Invoke(done + rez);
 
                         }
 
@@ -492,8 +492,8 @@ namespace ModConflictDetector.ModAnalyzer
 
                             FS[i1].FileTypesConflict();
 
-                            repo++;
-                            FindDuplicatesReportEvent?.Invoke(repo + rez);
+                            int done = Interlocked.Increment(ref repo);
+                            FindDuplicatesReportEvent?.Invoke(done + rez);
 
                         }
 
@@ -860,9 +860,9 @@ namespace ModConflictDetector.ModAnalyzer
             catch (Exception exc)
             {
                 // NewException decides whether the exception is rethrown. If it is not, the window
-                // state is reset.
+                // state is reset on the window's thread.
                 if (ModConflictDetector.Exceptions.Exception.NewException(exc)) { throw; };
-                Reset();
+                Main.Dispatcher.Invoke((Action)Reset);
 
             }
         }
