@@ -35,7 +35,7 @@ namespace ModConflictDetector.Translation
 
         public void SetLanguage(CultureInfo lng)
         {
-            if (lng == Thread.CurrentThread.CurrentUICulture)
+            if (ThisResourceDictionary != null && lng.Equals(Thread.CurrentThread.CurrentUICulture))
             {
                 ThisResourceDictionary = Application.Current.Resources.MergedDictionaries
                     .Where(d => d.Source != null && d.Source.OriginalString.StartsWith("Resources/Languages/lang.")).First();
