@@ -26,7 +26,7 @@ namespace ModConflictDetector.UI
                 if (parent is Window)
                 {
                     // Only the nearest Window ancestor gets the action; the walk stops there.
-                    action((parent as Window));
+                    action(parent as Window);
                     break;
                 }
             }
@@ -48,8 +48,7 @@ namespace ModConflictDetector.UI
         public static IntPtr GetWindowHandle(this Window window)
         {
             // Handle is zero until the window's native handle has been created.
-            WindowInteropHelper helper = new WindowInteropHelper(window);
-            return helper.Handle;
+            return new WindowInteropHelper(window).Handle;
         }
     }
 }
