@@ -134,10 +134,10 @@ namespace ModConflictDetector.Controls
             MainListView = (ExtendedListView)MainListView1;
 
             // Loaded comes again each time the list re-enters the visual tree: subscribe once
-            MainListView.NulOrValueItemsSourceChanged
-                -= MainListView_NulOrValueItemsSourceChanged;
-            MainListView.NulOrValueItemsSourceChanged
-                += MainListView_NulOrValueItemsSourceChanged;
+            MainListView.NullOrValueItemsSourceChanged
+                -= MainListView_NullOrValueItemsSourceChanged;
+            MainListView.NullOrValueItemsSourceChanged
+                += MainListView_NullOrValueItemsSourceChanged;
 
             if (Filtering)
             {
@@ -155,7 +155,7 @@ namespace ModConflictDetector.Controls
             return true;
         }
 
-        private void MainListView_NulOrValueItemsSourceChanged(object sender, PribeTo.Handlers.NulOrValueItemsSourceChangedEventAtgs e)
+        private void MainListView_NullOrValueItemsSourceChanged(object sender, PribeTo.Handlers.NullOrValueItemsSourceChangedEventArgs e)
         {
             if (e.IsNull)
             {

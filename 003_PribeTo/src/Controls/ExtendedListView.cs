@@ -13,7 +13,7 @@ namespace PribeTo.Controls
     public class ExtendedListView : ListView
     {
         public event Predicate<object> Filter;
-        public event EventHandler<NulOrValueItemsSourceChangedEventAtgs> NulOrValueItemsSourceChanged;
+        public event EventHandler<NullOrValueItemsSourceChangedEventArgs> NullOrValueItemsSourceChanged;
 
         /// <summary>
         /// Source - исходный список; null, пока источника нет
@@ -27,7 +27,7 @@ namespace PribeTo.Controls
             // Фильтр ставится на показываемое представление (GetDefaultView(ItemsSource))
             if (newValue != null)
                 Items.Filter = o => Filter == null || Filter.GetInvocationList().All(h => ((Predicate<object>)h)(o));
-            NulOrValueItemsSourceChanged?.Invoke(this, new NulOrValueItemsSourceChangedEventAtgs(newValue == null, newValue));
+            NullOrValueItemsSourceChanged?.Invoke(this, new NullOrValueItemsSourceChangedEventArgs(newValue == null, newValue));
         }
 
         /// <summary>
