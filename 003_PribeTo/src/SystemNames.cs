@@ -14,7 +14,7 @@ namespace PribeTo
             }
         }
 
-        public static string ProgramFile
+        public static string ProgramFiles
         {
             get
             {
@@ -22,7 +22,7 @@ namespace PribeTo
             }
         }
 
-        public static string ProgramFiles64
+        public static string ProgramFilesX86
         {
             get
             {
