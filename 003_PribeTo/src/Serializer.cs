@@ -8,8 +8,7 @@ namespace PribeTo
         public static T ResultSerializer<T>(Stream response)
         {
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(T));
-            T result = (T)serializer.ReadObject(response);
-            return result;
+            return (T)serializer.ReadObject(response);
         }
 
         public static T ResultSerializer<T>(string response)

@@ -8,7 +8,7 @@ namespace PribeTo
         public static void ThisRestart()
         {
             System.Windows.Application.Current.Shutdown();
-            Process p3 = Process.Start(System.Windows.Application.ResourceAssembly.Location);
+            Process.Start(System.Windows.Application.ResourceAssembly.Location);
         }
 
         public static void ThisClose()

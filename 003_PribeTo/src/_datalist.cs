@@ -61,9 +61,7 @@ namespace PribeTo
         {
             //Getting Section to next headline
             string patternSection = "#" + section + "{(.*)#" + section + "}";
-            string _Sect =
-                Regex.Match(txt, patternSection, RegexOptions.Singleline).Groups[1].ToString();
-            return _Sect;
+            return Regex.Match(txt, patternSection, RegexOptions.Singleline).Groups[1].ToString();
         }
         public static string[] headlines(string txt)
         {
@@ -80,8 +78,7 @@ namespace PribeTo
         public static string search(string txt, string sea)
         {
             string sea1 = sea + "=\"(.*)\"";
-            string result = Regex.Match(txt, sea1).Groups[1].ToString();
-            return result;
+            return Regex.Match(txt, sea1).Groups[1].ToString();
         }
         public static void SaveSection(string file, DataList list, bool t = false)
         {
