@@ -30,10 +30,10 @@ namespace PribeTo
         {
             string alltext = "";
             string pattern = "^" + Regex.Escape(text) + "=\"(.*)\"";
-            string alltext2 = Regex.Match(langText, pattern, RegexOptions.Multiline).Groups[1].ToString();
-            if (alltext2.Length != 0)
+            string value = Regex.Match(langText, pattern, RegexOptions.Multiline).Groups[1].ToString();
+            if (value.Length != 0)
             {
-                alltext = alltext2.Replace("&1", "=").Replace("&2", "\"").Replace("&3", "&&").Replace("\\n", ("\n"));
+                alltext = value.Replace("&1", "=").Replace("&2", "\"").Replace("&3", "&&").Replace("\\n", ("\n"));
                 if (par.Length > 0)
                 {
                     int n = 0;

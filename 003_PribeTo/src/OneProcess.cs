@@ -8,7 +8,7 @@ namespace PribeTo
 {
     public class OneProcess : IOneProcess
     {
-        static Uri tcpUri = new Uri(string.Format("http://localhost:49150/PribeTo/{0}", Process.GetCurrentProcess().ProcessName));
+        static Uri serviceUri = new Uri(string.Format("http://localhost:49150/PribeTo/{0}", Process.GetCurrentProcess().ProcessName));
         public void SetProcessArgs(string[] s)
         {
         }
@@ -21,12 +21,12 @@ namespace PribeTo
         {
             get
             {
-                EndpointAddress endpointAddress = new EndpointAddress(tcpUri);
-                ChannelFactory<IOneProcess> channelService = new ChannelFactory<IOneProcess>(new BasicHttpBinding(), endpointAddress);
-                IOneProcess ios1 = channelService.CreateChannel();
+                EndpointAddress endpointAddress = new EndpointAddress(serviceUri);
+                ChannelFactory<IOneProcess> channelFactory = new ChannelFactory<IOneProcess>(new BasicHttpBinding(), endpointAddress);
+                IOneProcess channel = channelFactory.CreateChannel();
                 try
                 {
-                    return ios1.IsConnect();
+                    return channel.IsConnect();
                 }
                 catch
                 {
@@ -34,7 +34,7 @@ namespace PribeTo
                 }
                 finally
                 {
-                    channelService.Abort();
+                    channelFactory.Abort();
                 }
             }
         }

@@ -20,27 +20,27 @@ namespace PribeTo
 
             public void Add(string Section, Dictionary<string, string> Col)
             {
-                List<string> l1 = new List<string>();
+                List<string> sectionList = new List<string>();
                 if (Sections.Length != 0)
                 {
-                    l1.AddRange(Sections);
+                    sectionList.AddRange(Sections);
                 }
-                if (false == l1.Contains(Section))
+                if (false == sectionList.Contains(Section))
                 {
-                    l1.Add(Section);
-                    Sections = l1.ToArray();
+                    sectionList.Add(Section);
+                    Sections = sectionList.ToArray();
                     Content[Section] = Col;
                 }
             }
         }
         public static DataList LoadFile(string file)
         {
-            DataList a1 = new DataList();
+            DataList data = new DataList();
             if (File.Exists(file))
             {
                 string txt = File.ReadAllText(file);
                 string[] Head = headlines(txt);
-                a1.Sections = Head;
+                data.Sections = Head;
                 foreach (var k in Head)
                 {
                     string Sect = LoadSect(txt, k);
@@ -52,10 +52,10 @@ namespace PribeTo
                     {
                         D[match.Groups[1].ToString()] = match.Groups[2].ToString();
                     }
-                    a1.Content[k] = D;
+                    data.Content[k] = D;
                 }
             }
-            return a1;
+            return data;
         }
         public static string LoadSect(string txt, string section)
         {
@@ -77,23 +77,23 @@ namespace PribeTo
         }
         public static string search(string txt, string sea)
         {
-            string sea1 = sea + "=\"(.*)\"";
-            return Regex.Match(txt, sea1).Groups[1].ToString();
+            string pattern = sea + "=\"(.*)\"";
+            return Regex.Match(txt, pattern).Groups[1].ToString();
         }
-        public static void SaveSection(string file, DataList list, bool t = false)
+        public static void SaveSection(string file, DataList list, bool overwrite = false)
         {
             DataList l;
-            if (t == false)
+            if (overwrite == false)
             {
                 l = LoadFile(file);
                 foreach (var k in list.Content)
                 {
-                    Dictionary<string, string> DL2 = new Dictionary<string, string>();
+                    Dictionary<string, string> values = new Dictionary<string, string>();
                     foreach (var v in k.Value)
                     {
-                        DL2[v.Key] = v.Value;
+                        values[v.Key] = v.Value;
                     }
-                    l.Content[k.Key] = DL2;
+                    l.Content[k.Key] = values;
                 }
             }
             else

@@ -30,13 +30,13 @@ namespace PribeTo.RegisterGame
         }
         public static string InstallDir(string key, TypeGame TS = TypeGame.Default)
         {
-            RegistryKey igears = Registry.LocalMachine.OpenSubKey(key);
-            if (igears == null)
+            RegistryKey gameKey = Registry.LocalMachine.OpenSubKey(key);
+            if (gameKey == null)
             {
                 return null;
             }
-            string install_dir = igears.GetValue(TS == TypeGame.TS2 ? "Folder" : "Install Dir")?.ToString();
-            igears.Close();
+            string install_dir = gameKey.GetValue(TS == TypeGame.TS2 ? "Folder" : "Install Dir")?.ToString();
+            gameKey.Close();
             return install_dir;
         }
 
@@ -47,12 +47,12 @@ namespace PribeTo.RegisterGame
         /// <returns>Код языка</returns>
         public string Locale(string key)
         {
-            RegistryKey igears = Registry.LocalMachine.OpenSubKey(key);
-            if (igears == null)
+            RegistryKey gameKey = Registry.LocalMachine.OpenSubKey(key);
+            if (gameKey == null)
                 return "0";
-            string geti = igears.GetValue("Locale", "0").ToString();
-            igears.Close();
-            return geti;
+            string locale = gameKey.GetValue("Locale", "0").ToString();
+            gameKey.Close();
+            return locale;
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace PribeTo.RegisterGame
         /// <param name="lang">Язык на котором будет установлена игра</param>
         public void LangGame(string key, string lang)
         {
-            RegistryKey igear = Registry.LocalMachine.CreateSubKey(key);
-            igear.SetValue("Locale", lang);
-            igear.Close();
+            RegistryKey gameKey = Registry.LocalMachine.CreateSubKey(key);
+            gameKey.SetValue("Locale", lang);
+            gameKey.Close();
         }
 
         public static void ExportSections(string game, string tip, string g)
@@ -171,8 +171,8 @@ namespace PribeTo.RegisterGame
         /// <param name="game">ключ</param> 
         public static bool VerifyExistenceSection(string game)
         {
-            using (RegistryKey igear = Registry.LocalMachine.OpenSubKey(game))
-                if (igear == null)
+            using (RegistryKey gameKey = Registry.LocalMachine.OpenSubKey(game))
+                if (gameKey == null)
                     return false;
             return true;
         }
@@ -183,31 +183,31 @@ namespace PribeTo.RegisterGame
         /// <param name="game">ключ</param>
         public static bool VerifyExePath(string game)
         {
-            string i;
-            RegistryKey igear = Registry.LocalMachine.OpenSubKey(game);
-            if (igear == null)
+            string path;
+            RegistryKey gameKey = Registry.LocalMachine.OpenSubKey(game);
+            if (gameKey == null)
                 return false;
-            if (igear.GetValue("ExePath") != null)
+            if (gameKey.GetValue("ExePath") != null)
             {
-                i = igear.GetValue("ExePath").ToString();
-                igear.Close();
-                if (File.Exists(i))
+                path = gameKey.GetValue("ExePath").ToString();
+                gameKey.Close();
+                if (File.Exists(path))
                     return true;
                 else
                     return false;
             }
-            else if (igear.GetValue("Install Dir") != null)
+            else if (gameKey.GetValue("Install Dir") != null)
             {
-                i = igear.GetValue("Install Dir").ToString();
-                igear.Close();
-                if (Directory.Exists(i))
+                path = gameKey.GetValue("Install Dir").ToString();
+                gameKey.Close();
+                if (Directory.Exists(path))
                     return true;
                 else
                     return false;
             }
             else
             {
-                igear.Close();
+                gameKey.Close();
                 return false;
             }
         }

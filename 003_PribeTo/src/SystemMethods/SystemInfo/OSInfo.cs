@@ -32,17 +32,17 @@ namespace PribeTo.SystemMethods.SystemInfo
         {
             get
             {
-                string temp1;
+                string value;
                 RegistryMethods.RegistryStatic.GetValue(
                     RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
                     @"SOFTWARE\Microsoft\Windows NT\CurrentVersion",
                     "ProductName",
-                    out temp1
+                    out value
                     );
                 return new InfoStruct
                 {
                     Heading = nameof(ProductName),
-                    Value = temp1
+                    Value = value
                 };
             }
         }
@@ -51,17 +51,17 @@ namespace PribeTo.SystemMethods.SystemInfo
         {
             get
             {
-                string temp1;
+                string value;
                 RegistryMethods.RegistryStatic.GetValue(
                     RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
                     @"SOFTWARE\Microsoft\Windows NT\CurrentVersion",
                     "EditionID",
-                    out temp1
+                    out value
                     );
                 return new InfoStruct
                 {
                     Heading = nameof(Edition),
-                    Value = temp1
+                    Value = value
                 };
             }
         }

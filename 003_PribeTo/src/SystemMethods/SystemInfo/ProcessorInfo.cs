@@ -8,17 +8,17 @@ namespace PribeTo.SystemMethods.SystemInfo
         {
             get
             {
-                string temp1;
+                string value;
                 RegistryMethods.RegistryStatic.GetValue(
                     RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE, 
                     @"HARDWARE\DESCRIPTION\System\CentralProcessor\0", 
                     "ProcessorNameString", 
-                    out temp1
+                    out value
                     );
                 return new InfoStruct
                 {
                     Heading = nameof(Name),
-                    Value = temp1
+                    Value = value
                 };
             }
         }
@@ -27,17 +27,17 @@ namespace PribeTo.SystemMethods.SystemInfo
         {
             get
             {
-                string temp1;
+                string value;
                 RegistryMethods.RegistryStatic.GetValue(
                     RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
                     @"HARDWARE\DESCRIPTION\System\CentralProcessor\0",
                     "~MHz",
-                    out temp1
+                    out value
                     );
                 return new InfoStruct
                 {
                     Heading = "MHz",
-                    Value = temp1
+                    Value = value
                 };
             }
         }
@@ -46,17 +46,17 @@ namespace PribeTo.SystemMethods.SystemInfo
         {
             get
             {
-                string temp1;
+                string value;
                 RegistryMethods.RegistryStatic.GetValue(
                     RegistryMethods.RegistryKeysEnum.HKEY_LOCAL_MACHINE,
                     @"SYSTEM\CurrentControlSet\Control\Session Manager\Environment",
                     "PROCESSOR_ARCHITECTURE",
-                    out temp1
+                    out value
                     );
                 return new InfoStruct
                 {
                     Heading = "ProcessorArchitecture",
-                    Value = temp1
+                    Value = value
                 };
             }
         }
