@@ -1,4 +1,4 @@
-using global::PribeTo.SimsViewer.Resource;
+using PribeTo.SimsViewer.Resource;
 
 namespace PribeTo.SimsViewer.Interfaces
 {
