@@ -140,7 +140,7 @@ namespace ModConflictDetector.ModAnalyzer
                 }
             }
         }
-        private void SearchСonflictOnly()
+        private void SearchConflictOnly()
         {
             // length > 1 по количеству скоиреовванных ресурсов
             foreach (KeyValuePair<TheSims4PackageIndexResource, DictionaryList<ModInfo>> entry in this.Resources)
@@ -169,7 +169,7 @@ namespace ModConflictDetector.ModAnalyzer
                 }
             }
         }
-        private void FindDuplicatesAndSearchСonflict()
+        private void FindDuplicatesAndSearchConflict()
         {
             foreach (KeyValuePair<TheSims4PackageIndexResource, DictionaryList<ModInfo>> entry in this.Resources)
             {
@@ -201,21 +201,21 @@ namespace ModConflictDetector.ModAnalyzer
                 }
             }
         }
-        public void AnalysisFiles(bool FindDuplicates = false, bool SearchСonflict = false)
+        public void AnalysisFiles(bool FindDuplicates = false, bool SearchConflict = false)
         {
-            if (FindDuplicates && !SearchСonflict)
+            if (FindDuplicates && !SearchConflict)
             {
                 FindDuplicatesOnly();
                 return;
             }
-            if (!FindDuplicates && SearchСonflict)
+            if (!FindDuplicates && SearchConflict)
             {
-                SearchСonflictOnly();
+                SearchConflictOnly();
                 return;
             }
-            if (FindDuplicates && SearchСonflict)
+            if (FindDuplicates && SearchConflict)
             {
-                FindDuplicatesAndSearchСonflict();
+                FindDuplicatesAndSearchConflict();
                 return;
             }
         }
