@@ -19,7 +19,6 @@ namespace ModConflictDetector.ModAnalyzer
         public event GetModInfoExceptionEventHandler GetModInfoExceptionEvent;
         public FilesList(String[] allfile, bool isGame = false, bool fullload = false)
         {
-            int length = allfile.Length;
             var op = new ParallelOptions { MaxDegreeOfParallelism = Environment.ProcessorCount + 1 };
             Parallel.For(0, allfile.Length, op, i =>
             {
