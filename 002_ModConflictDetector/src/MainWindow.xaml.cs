@@ -69,7 +69,7 @@ namespace ModConflictDetector
             this.Title = $"{"A_NameProgram".String()} {App.Version}";
             this.LastScan.Content = "U11_s_s_s2".String(ClassSettings.LastScan > 0 ? new DateTime(ClassSettings.LastScan).ToString("d MMMM yyyy, HH:mm:ss", App.Languages.Language) : "U14_s_s_s9".String());
 
-            ModAnalyzer.GameAnalyzer.Game.GetDirectoreGame += Game_GetDirectoreGame;
+            ModAnalyzer.GameAnalyzer.Game.GetDirectoryGame += Game_GetDirectoreGame;
             ModAnalyzer.GameAnalyzer.Game.CheckingImageGame();
             App.AppMainWindow = this;
          }
@@ -452,7 +452,7 @@ namespace ModConflictDetector
                freslist.Add(new ContentThis(z.Key, ContentThis.VisualGroupConflicts.Conflict));
             }
 
-            foreach (var z in tt.Tag.FilesCopys)
+            foreach (var z in tt.Tag.FilesCopies)
             {
                freslist.Add(new ContentThis(z, ContentThis.VisualGroupConflicts.Copy));
             }
@@ -470,7 +470,7 @@ namespace ModConflictDetector
          if (tt != null && tts != null)
          {
             var freslist = new List<ItemResourceList>();
-            foreach (var z in tts.Tag.GetConflictResourceFoFile(tt.Tag))
+            foreach (var z in tts.Tag.GetConflictResourceForFile(tt.Tag))
             {
                freslist.Add(new ItemResourceList(z));
             }

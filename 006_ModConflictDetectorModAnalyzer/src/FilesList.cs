@@ -126,11 +126,11 @@ namespace ModConflictDetector.ModAnalyzer
                         for (int j = 0; j < length; j++)
                         {
 
-                            if (entry.Value[i] != entry.Value[j] && !entry.Value[i].FilesCopys.Contains(entry.Value[j]))
+                            if (entry.Value[i] != entry.Value[j] && !entry.Value[i].FilesCopies.Contains(entry.Value[j]))
                             {
                                 if (Files.IsIdentical(entry.Value[i].SimsMod.StreamFile, entry.Value[j].SimsMod.StreamFile))
                                 {
-                                    entry.Value[i].FilesCopys.Add(entry.Value[j]);
+                                    entry.Value[i].FilesCopies.Add(entry.Value[j]);
                                 }
                             }
                         }
@@ -179,11 +179,11 @@ namespace ModConflictDetector.ModAnalyzer
                     {
                         for (int j = 0; j < length; j++)
                         {
-                            if (entry.Value[i] != entry.Value[j] && !entry.Value[i].FilesCopys.Contains(entry.Value[j]))
+                            if (entry.Value[i] != entry.Value[j] && !entry.Value[i].FilesCopies.Contains(entry.Value[j]))
                             {
                                 if (Files.IsIdentical(entry.Value[i].SimsMod.StreamFile, entry.Value[j].SimsMod.StreamFile))
                                 {
-                                    entry.Value[i].FilesCopys.Add(entry.Value[j]);
+                                    entry.Value[i].FilesCopies.Add(entry.Value[j]);
                                 }
                                 else if (entry.Value[i].FilesConflictsResource.ContainsKey(entry.Value[j]))
                                 {

@@ -59,10 +59,10 @@ namespace ModConflictDetector.Tests
             Scan(a, b, c, empty).AnalysisFiles(true, true);
 
             Assert.Equal(new[] { b }, a.FilesConflictsResource.Keys);
-            Assert.Equal(new[] { Key1 }, a.GetConflictResourceFoFile(b).Select(r => r.GetResourceString()));
-            Assert.Equal(new[] { Key1 }, b.GetConflictResourceFoFile(a).Select(r => r.GetResourceString()));
-            Assert.Empty(a.GetConflictResourceFoFile(c));
-            Assert.False(a.isFilesCopys || b.isFilesCopys);
+            Assert.Equal(new[] { Key1 }, a.GetConflictResourceForFile(b).Select(r => r.GetResourceString()));
+            Assert.Equal(new[] { Key1 }, b.GetConflictResourceForFile(a).Select(r => r.GetResourceString()));
+            Assert.Empty(a.GetConflictResourceForFile(c));
+            Assert.False(a.isFilesCopies || b.isFilesCopies);
             Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
             Assert.Equal(MainModTypeEnum.ConflictMods, b.MainFileType);
             Assert.Equal(MainModTypeEnum.NormalFile, c.MainFileType);
@@ -81,7 +81,7 @@ namespace ModConflictDetector.Tests
             mods.AnalysisFiles(true, true);
 
             Assert.Equal(4, mods.Count);
-            Assert.Equal(new[] { Key1 }, m1.GetConflictResourceFoFile(game).Select(r => r.GetResourceString()));
+            Assert.Equal(new[] { Key1 }, m1.GetConflictResourceForFile(game).Select(r => r.GetResourceString()));
             Assert.Equal(MainModTypeEnum.ConflictGame, m1.MainFileType);
             Assert.Equal(MainModTypeEnum.ConflictGame | MainModTypeEnum.ConflictMods, m2.MainFileType);
             Assert.Equal(MainModTypeEnum.ConflictMods, m3.MainFileType);
@@ -97,8 +97,8 @@ namespace ModConflictDetector.Tests
             var a = Open("a.package");
             var copy = Open("copy.package");
             Scan(a, copy).AnalysisFiles(true, true);
-            Assert.Equal(new[] { copy }, a.FilesCopys);
-            Assert.Equal(new[] { a }, copy.FilesCopys);
+            Assert.Equal(new[] { copy }, a.FilesCopies);
+            Assert.Equal(new[] { a }, copy.FilesCopies);
             Assert.False(a.isFilesConflicts || copy.isFilesConflicts);
             Assert.Equal(MainModTypeEnum.CopyFile, a.MainFileType);
 
@@ -106,7 +106,7 @@ namespace ModConflictDetector.Tests
             a = Open("a.package");
             copy = Open("copy.package");
             Scan(a, copy).AnalysisFiles(false, true);
-            Assert.False(a.isFilesCopys || copy.isFilesCopys);
+            Assert.False(a.isFilesCopies || copy.isFilesCopies);
             Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
 
             // the same name in another folder, other content: a conflict, not a copy
@@ -116,7 +116,7 @@ namespace ModConflictDetector.Tests
             a = Open("a.package");
             var sameName = Open(other);
             Scan(a, sameName).AnalysisFiles(true, true);
-            Assert.False(a.isFilesCopys || sameName.isFilesCopys);
+            Assert.False(a.isFilesCopies || sameName.isFilesCopies);
             Assert.Equal(MainModTypeEnum.ConflictMods, a.MainFileType);
             Assert.False(PribeTo.ObvoTra.TwoFiles.IsIdentical(dir.File("a.package"), dir.File(other)));
         }

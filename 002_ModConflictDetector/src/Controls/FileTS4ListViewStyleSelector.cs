@@ -27,7 +27,7 @@ namespace ModConflictDetector.Controls
                 if (modInfo.MainFileType == MainModTypeEnum.NormalFile) { return NormalFile; }
                 if (!(modInfo.SimsMod.Categories == (int)PackageCategoriesEnum.TS4 || ((modInfo.SimsMod.Categories == (int)PackageCategoriesEnum.TS3New) && (modInfo.isThisTS4)))) { return AnotherGame; }
                 if (modInfo.isFilesConflicts) { return Conflict; }
-                if (modInfo.isFilesCopys) { return CopyFile; }
+                if (modInfo.isFilesCopies) { return CopyFile; }
                 if (modInfo.MainFileType == MainModTypeEnum.GameFile) { return GameFile; }
             }
             else if (modInfo.SimsMod.TypeISimsMod == TypeISimsModEnum.ScriptMod)

@@ -9,7 +9,7 @@ namespace ModConflictDetector.ModAnalyzer.GameAnalyzer
 {
     public class Game
     {
-        public static event GetDirectoryGameHandler GetDirectoreGame;
+        public static event GetDirectoryGameHandler GetDirectoryGame;
 
         public static FilesList GameData= new FilesList();
 
@@ -26,7 +26,7 @@ namespace ModConflictDetector.ModAnalyzer.GameAnalyzer
                 }
                 catch
                 {
-                    GPath = GetDirectoreGame();
+                    GPath = GetDirectoryGame();
                 }
                 
                 if (!string.IsNullOrWhiteSpace(

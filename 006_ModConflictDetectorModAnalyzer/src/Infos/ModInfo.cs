@@ -19,7 +19,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
         bool disposed = false;
 
         public Dictionary<ModInfo, List<TheSims4PackageIndexResource>> FilesConflictsResource { get; set; } = new Dictionary<ModInfo, List<TheSims4PackageIndexResource>>();
-        public List<ModInfo> FilesCopys { get; set; } = new List<ModInfo>();
+        public List<ModInfo> FilesCopies { get; set; } = new List<ModInfo>();
 
         public ModInfo(string file, bool isGame, bool FullLoad)
         {
@@ -58,9 +58,9 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             get; set;
         }
 
-        public bool isFilesCopys
+        public bool isFilesCopies
         {
-            get { return FilesCopys.Count > 0; }
+            get { return FilesCopies.Count > 0; }
         }
 
         public bool isFilesConflicts
@@ -134,7 +134,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
             if (convert) return Sims3PackageToSims4Package.Conversion(SimsMod.ToSimsModPackage());
             return Sims3PackageToSims4Package.DeConversion(SimsMod.ToSimsModPackage());
         }
-        public List<TheSims4PackageIndexResource> GetConflictResourceFoFile(ModInfo fI)
+        public List<TheSims4PackageIndexResource> GetConflictResourceForFile(ModInfo fI)
         {
             if (!FilesConflictsResource.ContainsKey(fI)) return new List<TheSims4PackageIndexResource>();
             return FilesConflictsResource[fI];
@@ -149,8 +149,8 @@ namespace ModConflictDetector.ModAnalyzer.Infos
                 if (isGameFile) return MainModTypeEnum.GameFile;
                 if (isReadOnly|| SimsMod.Categories == (int)PackageCategoriesEnum.ErorPackage) return MainModTypeEnum.NotAnalyzed;
                 if (SMP.ResourceList.Count == 0 || SMP.AboutFile.Length == 0) return MainModTypeEnum.Empty;
-                if (!isReadOnly && !isFilesCopys && !isFilesConflicts) return MainModTypeEnum.NormalFile;
-                if (isFilesCopys) tmp |= MainModTypeEnum.CopyFile;
+                if (!isReadOnly && !isFilesCopies && !isFilesConflicts) return MainModTypeEnum.NormalFile;
+                if (isFilesCopies) tmp |= MainModTypeEnum.CopyFile;
                 if (ConflictType.HasFlag(ConflictTypeModEnum.ConflictGame)) tmp |= MainModTypeEnum.ConflictGame;
                 if (ConflictType.HasFlag(ConflictTypeModEnum.ConflictMod)) tmp |= MainModTypeEnum.ConflictMods;
             }
@@ -201,7 +201,7 @@ namespace ModConflictDetector.ModAnalyzer.Infos
         {
             return string.Empty + $"ConflictType: {ConflictType.ToString()}{Environment.NewLine}" +
                 $"isFilesConflicts: {isFilesConflicts}{Environment.NewLine}"+
-                $"isFilesCopys: {isFilesCopys}{Environment.NewLine}" +
+                $"isFilesCopys: {isFilesCopies}{Environment.NewLine}" +
                 $"isGameFile: {isGameFile}{Environment.NewLine}" +
                 $"isReadOnly: {isReadOnly}{Environment.NewLine}";
         }
@@ -214,8 +214,8 @@ namespace ModConflictDetector.ModAnalyzer.Infos
                 SimsMod.Dispose();
                 SimsMod = null;
 
-                FilesCopys?.Clear();
-                FilesCopys = null;
+                FilesCopies?.Clear();
+                FilesCopies = null;
 
                 FilesConflictsResource.Clear();
                 FilesConflictsResource = null;
