@@ -207,8 +207,8 @@ namespace ModConflictDetector
 
       private void MainLoadFile_ExceptionEvent(object sender, ModAnalyzer.Handlers.ExceptionEventArgs e)
       {
-         if (Exceptions.Exception.NewException(e.e))
-            throw e.e;
+         if (Exceptions.Exception.NewException(e.Exception))
+            throw e.Exception;
          else
             Dispatcher.Invoke(Reset); // raised on the scan's worker thread
       }
@@ -222,7 +222,7 @@ namespace ModConflictDetector
 
       private void MainLoadFile_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
       {
-         var f = this.MainLoadFile.fillis;
+         var f = this.MainLoadFile.FilesList;
          int count = ((DictionaryList<ModInfo>)f).Count;
          var items = (Dictionary<int, ModInfo>)f;
          var ff = new List<ContentThis>();

@@ -10,7 +10,7 @@ namespace ModConflictDetector.ModAnalyzer
 {
     public class LoadFile : IDisposable
     {
-        public FilesList fillis { get; set; }
+        public FilesList FilesList { get; set; }
         private BackgroundWorker worker;
 
         public event LockingUnlockingControlDelegate UnlockingControl;        
@@ -30,13 +30,13 @@ namespace ModConflictDetector.ModAnalyzer
                 WorkerReportsProgress = true,
                 WorkerSupportsCancellation = true
             };
-            fillis = new FilesList();
-            fillis.GetModInfoExceptionEvent += Fillis_GetModInfoExceptionEvent;
+            FilesList = new FilesList();
+            FilesList.GetModInfoExceptionEvent += FilesList_GetModInfoExceptionEvent;
             worker.ProgressChanged += Worker_ProgressChanged;
             worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
             worker.DoWork += worker_DoWork;
         }
-        private void Fillis_GetModInfoExceptionEvent(object sender, GetModInfoExceptionEventArgs e)
+        private void FilesList_GetModInfoExceptionEvent(object sender, GetModInfoExceptionEventArgs e)
         {
             GetModInfoExceptionEvent?.Invoke(sender, e);
         }
@@ -123,7 +123,7 @@ namespace ModConflictDetector.ModAnalyzer
                     // в папке программы будет только тот файл что пользователь открыл в программе
                     // остальные файлы это те файлы что открыты в папке Sims 4 - их удалять не дозволено
                     if (!op.HasFlag(OptionsEnum.NoDir)) files = Array.FindAll(Directory.GetFiles(s.Dir,"*", SearchOption.AllDirectories), f => !string.Equals(Path.GetFullPath(f), Path.GetFullPath(s.File), StringComparison.OrdinalIgnoreCase));
-                    fillis.AddFile(s.File,false, op.HasFlag(OptionsEnum.FullMode));
+                    FilesList.AddFile(s.File,false, op.HasFlag(OptionsEnum.FullMode));
                 }
             // далее могут быть типы отличаные елси папка и файлы список
                 if (result.Type == TypesEnum.Dir || result.Type == TypesEnum.Files)
@@ -135,7 +135,7 @@ namespace ModConflictDetector.ModAnalyzer
                     {
                         worker.ReportProgress(1, 0); // прибавляет +1 к общему числу загрученого
                         /// для папки и списка файлов тоже самое - грузить и в потоко выполнять!
-                        fillis.AddFile(files[i], false, op.HasFlag(OptionsEnum.FullMode));
+                        FilesList.AddFile(files[i], false, op.HasFlag(OptionsEnum.FullMode));
                         
                     });
                 } // если на загрузку отдельного файла выбрана опция и обработать папку можно или только файл анализировать
@@ -147,7 +147,7 @@ namespace ModConflictDetector.ModAnalyzer
                     {
                         // загружаем файл но с опцией невидимости по сути это копия обработка одного файла без дубликатов и поиска конфликтов
                         // по ней мы определим что есть ли уже где то в какой то папке файлы с таким же названием
-                        var mod = fillis.AddFile(files[i], false, op.HasFlag(OptionsEnum.FullMode));
+                        var mod = FilesList.AddFile(files[i], false, op.HasFlag(OptionsEnum.FullMode));
                         if (mod != null) { mod.isVisible = false;
                             mod.isReadOnly = true;
                         } 
@@ -159,14 +159,14 @@ namespace ModConflictDetector.ModAnalyzer
                 }
                 worker.ReportProgress(2, 0);  // общий счетчик показывает +1 к загрузке всего когда все файлы обработаны
                                
-                if (op.HasFlag(OptionsEnum.IsScanGame)) fillis.AddRange(GameAnalyzer.Game.GameData);                
+                if (op.HasFlag(OptionsEnum.IsScanGame)) FilesList.AddRange(GameAnalyzer.Game.GameData);                
               
-                fillis.AnalysisFiles(op.HasFlag(OptionsEnum.FindDuplicates), op.HasFlag(OptionsEnum.SearchСonflict ));
+                FilesList.AnalysisFiles(op.HasFlag(OptionsEnum.FindDuplicates), op.HasFlag(OptionsEnum.SearchСonflict ));
                
             }
             catch (Exception ex)
             {
-                ExceptionEvent(this, new ExceptionEventArgs() { e = ex });
+                ExceptionEvent(this, new ExceptionEventArgs() { Exception = ex });
             }
         }
        
@@ -186,7 +186,7 @@ namespace ModConflictDetector.ModAnalyzer
             if (disposing)
             {
                 if (worker != null) worker.Dispose();
-                if (fillis != null) fillis.Dispose();
+                if (FilesList != null) FilesList.Dispose();
             }
             disposed = true;
         }

@@ -4,7 +4,7 @@ namespace ModConflictDetector.ModAnalyzer.Handlers
 {
     public class ExceptionEventArgs : EventArgs
     {
-        public Exception e { get; set; }
+        public Exception Exception { get; set; }
     }
 
     public class GetModInfoExceptionEventArgs : EventArgs
