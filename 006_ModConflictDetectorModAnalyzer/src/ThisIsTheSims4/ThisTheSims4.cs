@@ -23,7 +23,7 @@ namespace ModConflictDetector.ModAnalyzer.ThisIsTheSims4
                 public long Length { get; set; }
             }
             public event Action Save ;
-            public new void Add(System.IO.FileInfo fi)
+            public void Add(System.IO.FileInfo fi)
             {
                 base.Add(new FileInfo() { Date = fi.CreationTime, Length = fi.Length, Name = fi.Name });
                 Save();
@@ -32,7 +32,7 @@ namespace ModConflictDetector.ModAnalyzer.ThisIsTheSims4
             {               
                 return Exists(z => z.Date == fi.CreationTime && z.Length == fi.Length && z.Name == fi.Name);
             }
-            public new void Remove(System.IO.FileInfo fi)
+            public void Remove(System.IO.FileInfo fi)
             {                              
                foreach (var i in FindAll(z => z.Date == fi.CreationTime && z.Length == fi.Length && z.Name == fi.Name))
                 {
