@@ -43,7 +43,6 @@ namespace PribeTo.SimsViewer.Resource.CASPart {
         #region CASPartResource(Stream rs)
         public CASPartResource(Stream rs) {
             try {
-                rs.Position = 12;
                 rs.Position = 0;
                 var br = new BinaryReader(rs);
                 Version = br.ReadUInt32();
