@@ -115,10 +115,10 @@ namespace ModConflictDetector
             Authorize.FailureAuthorization += Authorize_FailureAuthorization;
             Authorize.SuccessfulAuthorization += Authorize_SuccessfulAuthorization;
 
-            Languages.LanguageСhanged += Languages_LanguageСhanged;
+            Languages.LanguageChanged += Languages_LanguageChanged;
         }
 
-        private void Languages_LanguageСhanged(object sender, Translation.LanguageСhangedEventArgs e)
+        private void Languages_LanguageChanged(object sender, Translation.LanguageChangedEventArgs e)
         {
             ExtendedMessageBox.ExtendedMessageBoxTranslator(T.String("U15_s_s_ok"), T.String("U15_s_s_cancel"),
                 T.String("U15_s_s_yes"), T.String("U15_s_s_no"), T.String("U15_s_s_retry"), T.String("U15_s_s_abort"), T.String("U15_s_s_ignore"));

@@ -10,7 +10,7 @@ namespace ModConflictDetector.Translation
     {
         ResourceDictionary ThisResourceDictionary;
 
-        public event LanguageСhangedHandler LanguageСhanged;
+        public event LanguageChangedHandler LanguageChanged;
 
         public CultureInfo[] Languages { get; private set; }
 
@@ -42,7 +42,7 @@ namespace ModConflictDetector.Translation
 
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    LanguageСhanged?.Invoke(this, new LanguageСhangedEventArgs(lng));
+                    LanguageChanged?.Invoke(this, new LanguageChangedEventArgs(lng));
                 })).Wait();
 
                 return;
@@ -80,7 +80,7 @@ namespace ModConflictDetector.Translation
 
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                LanguageСhanged?.Invoke(this, new LanguageСhangedEventArgs(lng));
+                LanguageChanged?.Invoke(this, new LanguageChangedEventArgs(lng));
             })).Wait();
 
             return;
@@ -131,9 +131,9 @@ namespace ModConflictDetector.Translation
         }
     }
 
-    public class LanguageСhangedEventArgs : EventArgs
+    public class LanguageChangedEventArgs : EventArgs
     {
-        public LanguageСhangedEventArgs(CultureInfo NewCurrentCulture)
+        public LanguageChangedEventArgs(CultureInfo NewCurrentCulture)
         {
             this.NewCurrentCulture = NewCurrentCulture;
         }

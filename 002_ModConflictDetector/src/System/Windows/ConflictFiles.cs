@@ -336,7 +336,7 @@ namespace ModConflictDetector.ModAnalyzer
         /// Finds other files that hold a resource with the same type, group and instance as one in
         /// this file, and groups them by the file they come from.
         /// </summary>
-        private void SearchСonflictOnly()
+        private void SearchConflictOnly()
         {
             List<ModInfo> FS = this.FindAll(x => !x.isReadOnly);
 
@@ -415,11 +415,11 @@ namespace ModConflictDetector.ModAnalyzer
         }
 
         /// <summary>
-        /// Same as SearchСonflictOnly, except that two files found sharing a resource are first
+        /// Same as SearchConflictOnly, except that two files found sharing a resource are first
         /// checked for being identical. Identical files are recorded as copies instead of
         /// conflicts.
         /// </summary>
-        private void FindDuplicatesAndSearchСonflict()
+        private void FindDuplicatesAndSearchConflict()
         {
             List<ModInfo> FS = this.FindAll(x => !x.isReadOnly);
 
@@ -545,23 +545,23 @@ namespace ModConflictDetector.ModAnalyzer
         /// One of three passes runs, depending on the flags. When both flags are false, nothing is
         /// analysed.
         /// </summary>
-        public void AnalysisFiles(bool FindDuplicates = false, bool SearchСonflict = false)
+        public void AnalysisFiles(bool FindDuplicates = false, bool SearchConflict = false)
         {
-            if (FindDuplicates && (!SearchСonflict))
+            if (FindDuplicates && (!SearchConflict))
             {
                 FindDuplicatesOnly();
                 return;
             }
             
-            if ((!FindDuplicates) && SearchСonflict)
+            if ((!FindDuplicates) && SearchConflict)
             {
-                SearchСonflictOnly();
+                SearchConflictOnly();
                 return;
             }
 
-            if (FindDuplicates && SearchСonflict)
+            if (FindDuplicates && SearchConflict)
             {
-                FindDuplicatesAndSearchСonflict();
+                FindDuplicatesAndSearchConflict();
                 return;
             }
         }

@@ -9,63 +9,63 @@ namespace ModConflictDetector.Controls
     /// <summary>
     /// Логика взаимодействия для ColorSettings.xaml
     /// </summary>
-    public partial class СolorSettings : UserControl
+    public partial class ColorSettings : UserControl
     {
 
         public static readonly DependencyProperty TitleProperty =
-            DependencyProperty.Register("Title", typeof(string), typeof(СolorSettings), new UIPropertyMetadata(string.Empty, OnStringValueTitlePropertyChanged));
+            DependencyProperty.Register("Title", typeof(string), typeof(ColorSettings), new UIPropertyMetadata(string.Empty, OnStringValueTitlePropertyChanged));
         public string Title
         {
             get { return (string)GetValue(TitleProperty); }
             set { SetValue(TitleProperty, value); }
         }
 
-        public static readonly DependencyProperty BackgroundСolorProperty =
-            DependencyProperty.Register("BackgroundСolor",
+        public static readonly DependencyProperty BackgroundColorProperty =
+            DependencyProperty.Register("BackgroundColor",
                                         typeof(Brush),
-                                        typeof(СolorSettings),
-                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueBackgroundСolorPropertyChanged));
+                                        typeof(ColorSettings),
+                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueBackgroundColorPropertyChanged));
 
-        public static readonly DependencyProperty TextСolorProperty =
-            DependencyProperty.Register("TextСolor",
+        public static readonly DependencyProperty TextColorProperty =
+            DependencyProperty.Register("TextColor",
                                         typeof(Brush),
-                                        typeof(СolorSettings),
-                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueTextСolorPropertyChanged));
+                                        typeof(ColorSettings),
+                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueTextColorPropertyChanged));
 
-        private static void OnStringValueTextСolorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnStringValueTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var сolor = (System.Windows.Media.SolidColorBrush)e.NewValue;
-            (d as СolorSettings).TextCol.Fill = сolor;
+            var color = (System.Windows.Media.SolidColorBrush)e.NewValue;
+            (d as ColorSettings).TextCol.Fill = color;
         }
 
-        private static void OnStringValueBackgroundСolorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnStringValueBackgroundColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var сolor = (System.Windows.Media.SolidColorBrush)e.NewValue;
-            (d as СolorSettings).BackgroundCol.Fill = сolor;
+            var color = (System.Windows.Media.SolidColorBrush)e.NewValue;
+            (d as ColorSettings).BackgroundCol.Fill = color;
         }
 
-        public Brush BackgroundСolor
+        public Brush BackgroundColor
         {
-            get { return (System.Windows.Media.Brush)this.GetValue(СolorSettings.BackgroundСolorProperty); }
-            set { this.SetValue(СolorSettings.BackgroundСolorProperty, value); }
+            get { return (System.Windows.Media.Brush)this.GetValue(ColorSettings.BackgroundColorProperty); }
+            set { this.SetValue(ColorSettings.BackgroundColorProperty, value); }
         }
 
-        public Brush TextСolor
+        public Brush TextColor
         {
-            get { return (System.Windows.Media.Brush)this.GetValue(СolorSettings.TextСolorProperty); }
-            set { this.SetValue(СolorSettings.TextСolorProperty, value); }
+            get { return (System.Windows.Media.Brush)this.GetValue(ColorSettings.TextColorProperty); }
+            set { this.SetValue(ColorSettings.TextColorProperty, value); }
         }
 
 
         private static void OnStringValueTitlePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var title = (string)e.NewValue;
-            (d as СolorSettings).TextTitle.Text = title;
+            (d as ColorSettings).TextTitle.Text = title;
         }
 
         public string IDTag { get; set; } = null;
 
-        public СolorSettings()
+        public ColorSettings()
         {
             InitializeComponent();
         }

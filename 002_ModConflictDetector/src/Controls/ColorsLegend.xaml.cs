@@ -8,22 +8,22 @@ namespace ModConflictDetector.Controls
     /// <summary>
     /// Логика взаимодействия для ColorsLegend.xaml
     /// </summary>
-    public partial class СolorsLegend : UserControl
+    public partial class ColorsLegend : UserControl
     {
 
         public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register("Text", typeof(string), typeof(СolorsLegend), new UIPropertyMetadata(string.Empty, OnStringValueTextPropertyChanged));
+            DependencyProperty.Register("Text", typeof(string), typeof(ColorsLegend), new UIPropertyMetadata(string.Empty, OnStringValueTextPropertyChanged));
 
         public static readonly DependencyProperty TextColorProperty =
                 DependencyProperty.Register("TextColor",
                                             typeof(SolidColorBrush),
-                                            typeof(СolorsLegend),
+                                            typeof(ColorsLegend),
                                             new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueTextColorPropertyChanged));
 
         private static void OnStringValueTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             string name = (string)e.NewValue;
-            var item = (СolorsLegend)d;
+            var item = (ColorsLegend)d;
             item.ThisTest.Content = name;
             item.ToolTip = name;
         }
@@ -37,17 +37,17 @@ namespace ModConflictDetector.Controls
 
         private static void OnStringValueTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var сolor = (SolidColorBrush)e.NewValue;
-            (d as СolorsLegend).ThisTest.Foreground = сolor;
+            var color = (SolidColorBrush)e.NewValue;
+            (d as ColorsLegend).ThisTest.Foreground = color;
         }
 
         public SolidColorBrush TextColor
         {
-            get { return (System.Windows.Media.SolidColorBrush)this.GetValue(СolorsLegend.TextColorProperty); }
-            set { this.SetValue(СolorsLegend.TextColorProperty, value); }
+            get { return (System.Windows.Media.SolidColorBrush)this.GetValue(ColorsLegend.TextColorProperty); }
+            set { this.SetValue(ColorsLegend.TextColorProperty, value); }
         }
 
-        public СolorsLegend()
+        public ColorsLegend()
         {
             InitializeComponent();
         }

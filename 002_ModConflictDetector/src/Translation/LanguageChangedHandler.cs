@@ -1,0 +1,4 @@
+namespace ModConflictDetector.Translation
+{
+    public delegate void LanguageChangedHandler(object sender, LanguageChangedEventArgs e);
+}

@@ -1,4 +1,0 @@
-namespace ModConflictDetector.Translation
-{
-    public delegate void LanguageСhangedHandler(object sender, LanguageСhangedEventArgs e);
-}
