@@ -235,11 +235,11 @@ namespace ModConflictDetector
                ff.Add(new ContentThis
                {
                   Name = d?.Name ?? "U11_s_s_s1".String(),
-                  Group = items[z].MainFileType.GetSringMainModTypeEnum(),
+                  Group = items[z].MainFileType.GetStringMainModTypeEnum(),
                   Path = d?.DirectoryName ?? "U11_s_s_s1".String(),
                   Date = d?.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss") ?? new DateTime(0).ToString("yyyy-MM-dd HH:mm:ss", App.Languages.Language),
-                  Size = (d?.Length ?? 0).GetSringFileSize(),
-                  Game = items[z].SimsMod.Categories.GetSringTypeModEnum(),
+                  Size = (d?.Length ?? 0).GetStringFileSize(),
+                  Game = items[z].SimsMod.Categories.GetStringTypeModEnum(),
                   Tag = items[z]
                });
             }

@@ -21,11 +21,11 @@ namespace ModConflictDetector.Controls
             {
                 var fi = finf.SimsMod.AboutFile;
                 Name = fi?.Name ?? T.String("U11_s_s_s1");
-                Group = Translation.TransferProcessing.GetSringMainModTypeEnum(finf.MainFileType);
+                Group = Translation.TransferProcessing.GetStringMainModTypeEnum(finf.MainFileType);
                 Path = fi?.DirectoryName ?? T.String("U11_s_s_s1");
                 Date = fi?.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss") ?? new DateTime(0).ToString("yyyy-MM-dd HH:mm:ss", App.Languages.Language);
                 Size = fi?.Length ?? 0;
-                Game = Translation.TransferProcessing.GetSringTypeModEnum(finf.SimsMod.Categories);
+                Game = Translation.TransferProcessing.GetStringTypeModEnum(finf.SimsMod.Categories);
                 Tag = finf;
                 GrInf2 = gr2;
             }
@@ -37,8 +37,8 @@ namespace ModConflictDetector.Controls
             public string Date { get; set; }
             public string Group { get; set; }
             public ModInfo Tag { get; set; }
-            public string sGroup { get { return Translation.TransferProcessing.GetSringMainModTypeEnum(Tag.MainFileType); } }
-            public string sGroup2 { get { return Translation.TransferProcessing.GetSringFileType(GrInf2); } }
+            public string sGroup { get { return Translation.TransferProcessing.GetStringMainModTypeEnum(Tag.MainFileType); } }
+            public string sGroup2 { get { return Translation.TransferProcessing.GetStringFileType(GrInf2); } }
             public VisualGroupConflicts GrInf2 { get; set; }
 
             [Flags]

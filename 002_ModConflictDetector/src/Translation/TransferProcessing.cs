@@ -6,7 +6,7 @@ namespace ModConflictDetector.Translation
 {
     public static class TransferProcessing
     {
-        private static string SrtingMainModTypeEnum(MainModTypeEnum FT)
+        private static string StringMainModTypeEnum(MainModTypeEnum FT)
         {
             switch (FT)
             {
@@ -31,7 +31,7 @@ namespace ModConflictDetector.Translation
             }
         }
 
-        private static string SrtingTypeModEnum(int FT)
+        private static string StringTypeModEnum(int FT)
         {
             switch (FT)
             {
@@ -72,7 +72,7 @@ namespace ModConflictDetector.Translation
             }
         }
 
-        public static string GetSringMainModTypeEnum(this MainModTypeEnum FT)
+        public static string GetStringMainModTypeEnum(this MainModTypeEnum FT)
         {
             string resur = string.Empty;
 
@@ -80,7 +80,7 @@ namespace ModConflictDetector.Translation
             {
                 if (value != 0 && FT.HasFlag(value))
                 {
-                    var currstr = SrtingMainModTypeEnum(value);
+                    var currstr = StringMainModTypeEnum(value);
 
                     resur += (!string.IsNullOrWhiteSpace(resur) ? "," : string.Empty) + currstr;
                 }
@@ -89,12 +89,12 @@ namespace ModConflictDetector.Translation
             return resur;
         }
 
-        public static string GetSringTypeModEnum(this int FT)
+        public static string GetStringTypeModEnum(this int FT)
         {
-            return SrtingTypeModEnum(FT);
+            return StringTypeModEnum(FT);
         }
 
-        public static string GetSringFileSize(this long FS)
+        public static string GetStringFileSize(this long FS)
         {
             if (FS < 1024)
             {
@@ -114,7 +114,7 @@ namespace ModConflictDetector.Translation
             }
         }
 
-        public static string GetSringFileType(this VisualGroupConflicts FT)
+        public static string GetStringFileType(this VisualGroupConflicts FT)
         {
             switch (FT)
             {
