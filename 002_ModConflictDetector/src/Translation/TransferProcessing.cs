@@ -1,5 +1,6 @@
 using static ModConflictDetector.Controls.ContentThis;
 using ModConflictDetector.ModAnalyzer.Infos;
+using PribeTo.SimsMods.Enums;
 using System;
 
 namespace ModConflictDetector.Translation
@@ -35,29 +36,29 @@ namespace ModConflictDetector.Translation
         {
             switch (FT)
             {
-                case 512:
+                case (int)DisabledCategoriesEnum.Disabled:
                     return T.String("U5_s_s_s3");
-                case 128:
+                case (int)ScriptCategoriesEnum.IncorrectContents:
                     return T.String("s_s_s1");
-                case 64:
+                case (int)ScriptCategoriesEnum.RequiresExtraction:
                     return T.String("U9_s_s_s2");
-                case 256:
+                case (int)ScriptCategoriesEnum.ErrorScript:
                     return T.String("U9_s_s_s3");
-                case 1:
+                case (int)PackageCategoriesEnum.TS4:
                     return T.String("s_s_s11");
-                case 2:
+                case (int)PackageCategoriesEnum.TS3:
                     return T.String("s_s_s12");
-                case 4:
+                case (int)PackageCategoriesEnum.TS3New:
                     return T.String("U9_s_s_s4");
-                case 8:
+                case (int)PackageCategoriesEnum.TS4Convert:
                     return T.String("U5_s_s_s4");
-                case 16:
+                case (int)PackageCategoriesEnum.ErorPackage:
                     return T.String("U3_s_s_s1");
-                case 32:
+                case (int)ScriptCategoriesEnum.NormalScript:
                     return T.String("U9_s_s_s5");
-                case 1024:
+                case (int)OtherCategoriesEnum.Cfg:
                     return T.String("U14_s_s_s10");
-                case 2048:
+                case (int)OtherCategoriesEnum.Unknown:
                     return T.String("s_s_s13");
                 case 4096:
                     return T.String("U9_s_s_s1");
