@@ -24,21 +24,21 @@ namespace ModConflictDetector.Controls
             DependencyProperty.Register("BackgroundColor",
                                         typeof(Brush),
                                         typeof(ColorSettings),
-                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueBackgroundColorPropertyChanged));
+                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnBackgroundColorPropertyChanged));
 
         public static readonly DependencyProperty TextColorProperty =
             DependencyProperty.Register("TextColor",
                                         typeof(Brush),
                                         typeof(ColorSettings),
-                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueTextColorPropertyChanged));
+                                        new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnTextColorPropertyChanged));
 
-        private static void OnStringValueTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var color = (System.Windows.Media.SolidColorBrush)e.NewValue;
             (d as ColorSettings).TextCol.Fill = color;
         }
 
-        private static void OnStringValueBackgroundColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnBackgroundColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var color = (System.Windows.Media.SolidColorBrush)e.NewValue;
             (d as ColorSettings).BackgroundCol.Fill = color;
@@ -79,17 +79,17 @@ namespace ModConflictDetector.Controls
         {
             SelectColor(sender as Shape, "Background");
         }
-        private void SelectColor(Shape obg, string par)
+        private void SelectColor(Shape shape, string part)
         {
             using (System.Windows.Forms.ColorDialog _colorDialog = new System.Windows.Forms.ColorDialog())
             {
 
-                var colr = ((System.Windows.Media.SolidColorBrush)(obg.Fill)).Color;
+                var colr = ((System.Windows.Media.SolidColorBrush)(shape.Fill)).Color;
                 _colorDialog.Color = System.Drawing.Color.FromArgb(colr.A, colr.R, colr.G, colr.B);
 
                 _colorDialog.ShowDialog();
 
-                ColoursFiles.Save(IDTag, par, _colorDialog.Color.IsNamedColor ? (_colorDialog.Color.Name) : ("#" + _colorDialog.Color.Name));
+                ColoursFiles.Save(IDTag, part, _colorDialog.Color.IsNamedColor ? (_colorDialog.Color.Name) : ("#" + _colorDialog.Color.Name));
             }
         }
 

@@ -18,13 +18,13 @@ namespace ModConflictDetector.Controls
                 DependencyProperty.Register("TextColor",
                                             typeof(SolidColorBrush),
                                             typeof(ColorsLegend),
-                                            new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnStringValueTextColorPropertyChanged));
+                                            new UIPropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White), OnTextColorPropertyChanged));
 
         private static void OnStringValueTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             string name = (string)e.NewValue;
             var item = (ColorsLegend)d;
-            item.ThisTest.Content = name;
+            item.ThisText.Content = name;
             item.ToolTip = name;
         }
 
@@ -35,10 +35,10 @@ namespace ModConflictDetector.Controls
 
         }
 
-        private static void OnStringValueTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnTextColorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var color = (SolidColorBrush)e.NewValue;
-            (d as ColorsLegend).ThisTest.Foreground = color;
+            (d as ColorsLegend).ThisText.Foreground = color;
         }
 
         public SolidColorBrush TextColor

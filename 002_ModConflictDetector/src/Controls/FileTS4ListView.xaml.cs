@@ -164,7 +164,7 @@ namespace ModConflictDetector.Controls
             InitializeComponent();
             // Adds the folder filter to the list's Filter handlers, next to the name search wired
             // in markup.
-            FileListView.Filter += FileListView_Filter1;
+            FileListView.Filter += FileListView_FolderFilter;
         }
 
         /// <summary>
@@ -172,16 +172,16 @@ namespace ModConflictDetector.Controls
         /// With "D:\Mods|-" only files directly in "d:\mods" pass. Any other mode string rejects
         /// every item.
         /// </summary>
-        private bool FileListView_Filter1(object obj) {
+        private bool FileListView_FolderFilter(object obj) {
             if (MainSelectedDir == "All|*") {
                 return true;
             }
             string[] SelectedItemForFilter = MainSelectedDir.Split('|');
-            string DirTofIle = (obj as ContentThis).Tag.SimsMod.AboutFile.DirectoryName.ToLower();
+            string DirOfFile = (obj as ContentThis).Tag.SimsMod.AboutFile.DirectoryName.ToLower();
 
-            if (SelectedItemForFilter[1] == "*" && (DirTofIle + "\\").StartsWith(SelectedItemForFilter[0].ToLower().TrimEnd('\\') + "\\")) {
+            if (SelectedItemForFilter[1] == "*" && (DirOfFile + "\\").StartsWith(SelectedItemForFilter[0].ToLower().TrimEnd('\\') + "\\")) {
                 return true;
-            } else if (SelectedItemForFilter[1] == "-" && DirTofIle == SelectedItemForFilter[0].ToLower()) {
+            } else if (SelectedItemForFilter[1] == "-" && DirOfFile == SelectedItemForFilter[0].ToLower()) {
                 return true;
             }
             return false;

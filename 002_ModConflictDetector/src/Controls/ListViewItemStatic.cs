@@ -21,7 +21,7 @@ namespace ModConflictDetector.Controls
         /// <param name="Uturn">Поворот сортировки</param>
         /// <param name="tag">Свойство для сортировка</param>
         /// <param name="lv">Главный список</param>
-        public static void Sorting(bool Uturn, string tag, ListView lv, bool no = true)
+        public static void Sorting(bool Uturn, string tag, ListView lv, bool clearSort = true)
         {
 
             if (lv.ItemsSource != null)
@@ -31,7 +31,7 @@ namespace ModConflictDetector.Controls
                     var view = CollectionViewSource.GetDefaultView(lv.ItemsSource) as
                     CollectionView;
 
-                    if (no)
+                    if (clearSort)
                         view.SortDescriptions.Clear();
 
                     if (SortingData[tag] == ListSortDirection.Ascending)

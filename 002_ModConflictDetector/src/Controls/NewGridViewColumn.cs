@@ -207,16 +207,16 @@ namespace ModConflictDetector.Controls
         private void Mi_Unchecked(object sender, RoutedEventArgs e)
         {
             this.DFilter[(sender as MenuItem).Tag.ToString()] = false;
-            this.Filteri();
+            this.RefreshFilter();
         }
 
         private void Mi_Checked(object sender, RoutedEventArgs e)
         {
             this.DFilter[(sender as MenuItem).Tag.ToString()] = true;
-            this.Filteri();
+            this.RefreshFilter();
         }
 
-        private void Filteri()
+        private void RefreshFilter()
         {
             MainListView.Refresh();
         }

@@ -30,18 +30,18 @@ namespace ModConflictDetector.UI
                     }
                 }
 
-                ResourceDictionary dictest = new ResourceDictionary();
-                dictest.Source = new Uri(SystemNames.LocalApp + @"\ColoursFiles\" + $"ColoursFiles_{strs[i]}.xaml", UriKind.Absolute);
+                ResourceDictionary dictionary = new ResourceDictionary();
+                dictionary.Source = new Uri(SystemNames.LocalApp + @"\ColoursFiles\" + $"ColoursFiles_{strs[i]}.xaml", UriKind.Absolute);
 
-                Application.Current.Resources.MergedDictionaries.Add(dictest);
+                Application.Current.Resources.MergedDictionaries.Add(dictionary);
 
-                dicts[strs[i]] = dictest;
+                dicts[strs[i]] = dictionary;
             }
         }
 
-        public static void Save(string ID, string Background, string Foreground)
+        public static void Save(string ID, string Part, string Colour)
         {
-            dicts[ID][$"{ID}_{Background}"] = (SolidColorBrush)new BrushConverter().ConvertFrom(Foreground);
+            dicts[ID][$"{ID}_{Part}"] = (SolidColorBrush)new BrushConverter().ConvertFrom(Colour);
 
             using (StreamWriter writer = new StreamWriter(SystemNames.LocalApp + @"\ColoursFiles\" + $"ColoursFiles_{ID}.xaml"))
             {
