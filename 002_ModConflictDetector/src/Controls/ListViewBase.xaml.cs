@@ -26,7 +26,7 @@ namespace ModConflictDetector.Controls
             set
             {
 
-                _View = value as ViewBase;
+                _View = value;
 
                 //создаём сетку по подобразом: колонка выбора, затем колонки переданного вида
 

@@ -130,8 +130,7 @@ namespace ModConflictDetector.Controls
 
         private void Obj_Loaded(object sender, RoutedEventArgs e)
         {
-            var MainListView1 = LocalExtensions.GetParent<ExtendedListView>(Header as DependencyObject);
-            MainListView = (ExtendedListView)MainListView1;
+            MainListView = (ExtendedListView)LocalExtensions.GetParent<ExtendedListView>(Header as DependencyObject);
 
             // Loaded comes again each time the list re-enters the visual tree: subscribe once
             MainListView.NullOrValueItemsSourceChanged
