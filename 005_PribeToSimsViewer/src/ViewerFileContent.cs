@@ -17,7 +17,7 @@ namespace PribeTo.SimsViewer {
         public ViewerFileContent(ISimsMod fileinf) {
             DictionaryList<TheSims4PackageIndexResource> objList =
                     fileinf.ToSimsModPackage().ResourceList.FindAll(
-                            x => PackegeTags.Get("CASP").Contains(x.Type));
+                            x => PackageTags.Get("CASP").Contains(x.Type));
             if (objList.Count > 0) {
                 for (int i = 0; i < objList.Count; i++) {
                     IResourceViewer cas = new CASPartResource(

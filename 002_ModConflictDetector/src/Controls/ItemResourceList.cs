@@ -49,7 +49,7 @@ namespace ModConflictDetector.Controls
             //обновляем контент
             this.Content = new ContentThis()
             {
-                Tag = PackegeTags.LoadTag(RI.Type),
+                Tag = PackageTags.LoadTag(RI.Type),
                 Type = "0x" + RI.Type.ToString("X8"),
                 Instance = "0x" + RI.Instance.ToString("X16"),
                 Group = "0x" + RI.Group.ToString("X8")

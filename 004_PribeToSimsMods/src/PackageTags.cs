@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace PribeTo.SimsMods
 {
-    public class PackegeTags
+    public class PackageTags
     {
         public static Dictionary<uint, string> Tags = new Dictionary<uint, string>()
         {
