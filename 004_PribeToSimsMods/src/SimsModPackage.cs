@@ -75,9 +75,9 @@ namespace PribeTo.SimsMods
         {
             StreamFile.Position = rs.StreamOffset;
             byte[] rz = null;
-            if (rs.FileSize == rs.FileSizeCompressed)
+            if (rs.FileSize == rs.MemSize)
             { rz = new BinaryReader(StreamFile).ReadBytes((int)rs.FileSize); }
-            else { rz = Decompressor.UncompressStream(StreamFile, (int)rs.FileSize, (int)rs.FileSizeCompressed); }
+            else { rz = Decompressor.UncompressStream(StreamFile, (int)rs.FileSize, (int)rs.MemSize); }
             MemoryStream o = new MemoryStream();
             o.Write(rz, 0, rz.Length);
             o.Position = 0;

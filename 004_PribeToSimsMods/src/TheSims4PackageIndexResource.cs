@@ -76,7 +76,7 @@ namespace PribeTo.SimsMods
         public uint Type { get; private set; }
         private uint _StreamOffset = 0;
         private uint _FileSize = 0;
-        private uint _FileSizeCompressed = 0;
+        private uint _MemSize = 0;
 
         public uint StreamOffset
         {
@@ -94,12 +94,12 @@ namespace PribeTo.SimsMods
                 return _FileSize;
             }
         }
-        public uint FileSizeCompressed
+        public uint MemSize
         {
             get
             {
-                if (_FileSizeCompressed == 0) { _FileSizeCompressed = BitConverter.ToUInt32(IndexEntry, 28); }
-                return _FileSizeCompressed;
+                if (_MemSize == 0) { _MemSize = BitConverter.ToUInt32(IndexEntry, 28); }
+                return _MemSize;
             }
         }
         private byte[] IndexEntry { get; set; }
