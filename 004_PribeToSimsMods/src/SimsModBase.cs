@@ -21,12 +21,12 @@ namespace PribeTo.SimsMods
 
         public static SimsModBase FileOpen(String file)
         {
-            var ta = GetExtensionsTypeFile(new FileInfo(file));
-            if (ta == ExtensionsTypeFile.Package)
+            var extType = GetExtensionsTypeFile(new FileInfo(file));
+            if (extType == ExtensionsTypeFile.Package)
             { return new SimsModPackage(file); }
-            else if (ta == ExtensionsTypeFile.ScriptMod)
+            else if (extType == ExtensionsTypeFile.ScriptMod)
             { return new SimsModScript(file); }
-            else if (ta == ExtensionsTypeFile.Disabled)
+            else if (extType == ExtensionsTypeFile.Disabled)
             { return new SimsModDisabled(file); }
             else
             { return new SimsModOther(file); }
@@ -120,20 +120,20 @@ namespace PribeTo.SimsMods
 
         private static ExtensionsTypeFile GetExtensionsTypeFile(FileInfo AboutFile)
         {
-            string ByteLine = AboutFile.Extension.ToLower();
-            if (ByteLine == ".zip" || ByteLine == ".rar" || ByteLine == ".ts4script")
+            string extension = AboutFile.Extension.ToLower();
+            if (extension == ".zip" || extension == ".rar" || extension == ".ts4script")
             {
                 return ExtensionsTypeFile.ScriptMod;
             }
-            else if (ByteLine == ".package")
+            else if (extension == ".package")
             {
                 return ExtensionsTypeFile.Package;
             }
-            else if (ByteLine == ".cfg")
+            else if (extension == ".cfg")
             {
                 return ExtensionsTypeFile.cfg;
             }
-            else if (ByteLine == ".disable")
+            else if (extension == ".disable")
             {
                 return ExtensionsTypeFile.Disabled;
             }

@@ -78,9 +78,9 @@ namespace PribeTo.SimsMods
 
         public string SaveExtract(string dir, string extension)
         {
-            var xf = Archive.Entries;
+            var entries = Archive.Entries;
             string baseDir = Path.GetFullPath(dir + '\\');
-            foreach (var item in xf)
+            foreach (var item in entries)
             {
                 if (Path.GetExtension(item.Key).ToLower() == "." + extension)
                 {
