@@ -99,7 +99,7 @@ namespace ModConflictDetector
                 // Each checked box contributes its flag. For example, Normal mode with the default
                 // boxes gives FindDuplicates | FindConflict. The Folder tab then ORs in
                 // RecursiveSearch when "Search in subfolders" is checked.
-                OptionsEnum Flag = ((IsScanGame.IsChecked.Value ? OptionsEnum.IsScanGame : 0) | (IsFindDuplicates.IsChecked.Value ? OptionsEnum.FindDuplicates : 0) | (IsSearchСonflict.IsChecked.Value ? OptionsEnum.SearchСonflict : 0)
+                OptionsEnum Flag = ((IsScanGame.IsChecked.Value ? OptionsEnum.IsScanGame : 0) | (IsFindDuplicates.IsChecked.Value ? OptionsEnum.FindDuplicates : 0) | (IsSearchConflict.IsChecked.Value ? OptionsEnum.SearchСonflict : 0)
                     | (FullMode.IsChecked.Value ? OptionsEnum.FullMode : 0));
 
                 if (TabControlMain.SelectedIndex == (int)TypesEnum.Dir)//***Локально
@@ -331,31 +331,31 @@ namespace ModConflictDetector
         {
             if (SurfaceMode?.IsChecked == true)
             {
-                IsSearchСonflict.IsChecked = false;
+                IsSearchConflict.IsChecked = false;
                 IsScanGame.IsChecked = false;
                 IsFindDuplicates.IsChecked = false;
 
-                IsSearchСonflict.IsEnabled = false;
+                IsSearchConflict.IsEnabled = false;
                 IsScanGame.IsEnabled = false;
                 IsFindDuplicates.IsEnabled = false;
             }
             else if (NormalMode?.IsChecked == true)
             {
-                IsSearchСonflict.IsChecked = true;
+                IsSearchConflict.IsChecked = true;
                 IsScanGame.IsChecked = false;
                 IsFindDuplicates.IsChecked = true;
 
-                IsSearchСonflict.IsEnabled = true;
+                IsSearchConflict.IsEnabled = true;
                 IsScanGame.IsEnabled = true;
                 IsFindDuplicates.IsEnabled = true;
             }
             else if (FullMode?.IsChecked == true)
             {
-                IsSearchСonflict.IsChecked = false;
+                IsSearchConflict.IsChecked = false;
                 IsScanGame.IsChecked = false;
                 IsFindDuplicates.IsChecked = false;
 
-                IsSearchСonflict.IsEnabled = true;
+                IsSearchConflict.IsEnabled = true;
                 IsScanGame.IsEnabled = false;
                 IsFindDuplicates.IsEnabled = true;
             }
@@ -368,7 +368,7 @@ namespace ModConflictDetector
         /// </summary>
         private void CheckedCheckBox()
         {
-            if (IsSearchСonflict.IsChecked == true)
+            if (IsSearchConflict.IsChecked == true)
             {
                 IsScanGame.IsEnabled = true;
             }
@@ -381,7 +381,7 @@ namespace ModConflictDetector
             {
                 if (IsScanGame.IsChecked != true)
                 {
-                    if (IsSearchСonflict.IsChecked != true)
+                    if (IsSearchConflict.IsChecked != true)
                     {
                         SurfaceMode.IsChecked = true;
                         CheckedMode();

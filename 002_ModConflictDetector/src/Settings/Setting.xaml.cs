@@ -41,7 +41,7 @@ namespace ModConflictDetector.Settings {
         /// </summary>
         public bool Setting_TrueDebug { get { return ClassSettings.TrueDebug; } set { ClassSettings.TrueDebug = value; LoadSettings(); } }
         public bool Setting_PanelTree { get { return ClassSettings.PanelTree; } set { ClassSettings.PanelTree = value; App.AppMainWindow.SettingThis(); } }
-        public bool Setting_PanelСolorsLegend { get { return ClassSettings.PanelСolorsLegend; } set { ClassSettings.PanelСolorsLegend = value; App.AppMainWindow.SettingThis(); } }
+        public bool Setting_PanelColorsLegend { get { return ClassSettings.PanelСolorsLegend; } set { ClassSettings.PanelСolorsLegend = value; App.AppMainWindow.SettingThis(); } }
         public string Setting_GameDir { get { return ClassSettings.GameDir; } set { ClassSettings.GameDir = value; } }
         public bool Setting_OneProcess { get { return ClassSettings.OneProcess; } set { ClassSettings.OneProcess = value; } }
         public bool Setting_IsGameLoad { get { return ClassSettings.IsGameLoad; } set { ClassSettings.IsGameLoad = value; App.StartScanWindow.LoadSettings(); } }
@@ -52,7 +52,7 @@ namespace ModConflictDetector.Settings {
         /// Exposes the panel checkboxes to other code; the constructor assigns them after
         /// InitializeComponent has created the controls.
         /// </summary>
-        public CheckBox Public_PanelСolorsLegend { get; set; }
+        public CheckBox Public_PanelColorsLegend { get; set; }
         public CheckBox Public_PanelViewer { get; set; }
         public CheckBox Public_PanelTree { get; set; }
         public CheckBox Public_PanelResources { get; set; }
@@ -67,7 +67,7 @@ namespace ModConflictDetector.Settings {
         public Setting() {
             InitializeComponent();
 
-            Public_PanelСolorsLegend = PanelСolorsLegend;
+            Public_PanelColorsLegend = PanelColorsLegend;
             Public_PanelViewer = PanelViewer;
             Public_PanelTree = PanelTree;
             Public_PanelResources = PanelResources;
