@@ -30,19 +30,19 @@ namespace ModConflictDetector
         {
             this.InitializeComponent();
 
-            string[] TLA = T.String("l_l_Translation_t").Split(';');
-            string[] TLL = T.String("l_l_Translation_u").Split(';');
+            string[] linkTexts = T.String("l_l_Translation_t").Split(';');
+            string[] linkUrls = T.String("l_l_Translation_u").Split(';');
 
-            for (int a = 0; a < TLA.Length; a++)
+            for (int a = 0; a < linkTexts.Length; a++)
             {
-                Hyperlink H = new Hyperlink(new Run(TLA[a]))
+                Hyperlink link = new Hyperlink(new Run(linkTexts[a]))
                 {
-                    NavigateUri = new Uri(TLL[a])
+                    NavigateUri = new Uri(linkUrls[a])
                 };
-                H.RequestNavigate += Hyperlink_RequestNavigate;
-                TranslationLinks.Inlines.Add(H);
+                link.RequestNavigate += Hyperlink_RequestNavigate;
+                TranslationLinks.Inlines.Add(link);
 
-                if (a + 1 < TLA.Length)
+                if (a + 1 < linkTexts.Length)
                 {
                     TranslationLinks.Inlines.Add(new TextBlock()
                     {

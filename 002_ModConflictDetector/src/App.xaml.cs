@@ -170,7 +170,7 @@ namespace ModConflictDetector
 
         private void BlockingGameThread()
         {
-            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback((obg) =>
+            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback((state) =>
             {
                 while (!stop)
                 {
@@ -182,7 +182,7 @@ namespace ModConflictDetector
 
         public static Mutex ThisMutex;
 
-        public enum MetodeProgram : int
+        public enum ProgramMode : int
         {
             Normal = 0,
             cfg = 1
@@ -190,30 +190,30 @@ namespace ModConflictDetector
 
         private void Application_Startup(object sender, global::System.Windows.StartupEventArgs e)
         {
-            var metode = MetodeProgram.Normal;
+            var mode = ProgramMode.Normal;
 
-            var langIndex = e.Args.ToList().Find(x => x.StartsWith("-Language:"));
-            if (!string.IsNullOrWhiteSpace(langIndex))
+            var langArg = e.Args.ToList().Find(x => x.StartsWith("-Language:"));
+            if (!string.IsNullOrWhiteSpace(langArg))
             {
-                var mass = langIndex.Split(':');
+                var mass = langArg.Split(':');
                 if (!string.IsNullOrWhiteSpace(mass[1]))
                     Languages.SetLanguage(mass[1]);
             }
             else
                 Languages.SetLanguage(Settings.ClassSettings.Lang);
 
-            var filemnf = Array.Find(e.Args, s => File.Exists(s) && Path.GetExtension(s).ToLower() == ".cfg");
-            if (!string.IsNullOrWhiteSpace(filemnf))
-                metode = MetodeProgram.cfg;
+            var cfgFile = Array.Find(e.Args, s => File.Exists(s) && Path.GetExtension(s).ToLower() == ".cfg");
+            if (!string.IsNullOrWhiteSpace(cfgFile))
+                mode = ProgramMode.cfg;
 
 
-            switch (metode)
+            switch (mode)
             {
-                case MetodeProgram.cfg:
+                case ProgramMode.cfg:
 
                     cfgEditorWindow = new cfgEditor();
 
-                    cfgEditorWindow.Open(filemnf, false);
+                    cfgEditorWindow.Open(cfgFile, false);
 
                     this.Shutdown();
 
@@ -403,9 +403,9 @@ namespace ModConflictDetector
             }
         }
 
-        public static object GetParent<T>(this DependencyObject obg)
+        public static object GetParent<T>(this DependencyObject obj)
         {
-            var parent = obg;
+            var parent = obj;
             while (parent is object)
             {
                 parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);

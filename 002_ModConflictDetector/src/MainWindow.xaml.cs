@@ -322,7 +322,7 @@ namespace ModConflictDetector
 
       private void Window_Closing(object sender, CancelEventArgs e)
       {
-         App.StartScanWindow.Clos = true;
+         App.StartScanWindow.CanClose = true;
          App.StartScanWindow.Close();
       }
 

@@ -33,7 +33,7 @@ namespace ModConflictDetector
         /// While this is false, Window_Closing cancels the close and only hides the window, so the
         /// instance can be shown again.
         /// </summary>
-        public bool Clos = false;
+        public bool CanClose = false;
 
         public string Setting_SearchMask { get { return ClassSettings.SearchMask; } }
         public bool Setting_IsGameLoad { get { return ClassSettings.IsGameLoad; } }
@@ -69,7 +69,7 @@ namespace ModConflictDetector
         }
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (!Clos)
+            if (!CanClose)
             {
                 e.Cancel = true;
             }
@@ -243,9 +243,9 @@ namespace ModConflictDetector
                 Width = 500;
                 Height = 300;
             }
-            double fhieint = SystemParameters.FullPrimaryScreenHeight; // Высота
+            double fheight = SystemParameters.FullPrimaryScreenHeight; // Высота
             double fwidth = SystemParameters.FullPrimaryScreenWidth;   // Ширина
-            Top = (fhieint - Height) / 2;
+            Top = (fheight - Height) / 2;
             Left = (fwidth - Width) / 2;
         }
         #region Группа файлов

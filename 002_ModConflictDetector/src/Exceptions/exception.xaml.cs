@@ -20,15 +20,15 @@ namespace ModConflictDetector.Exceptions {
         /// </summary>
         private bool res = false;
         public Exception(System.Exception ex) {
-            string AllIfoException = string.Empty;
-            AllIfoException += SystemInfo.OSInfo.ToString();
-            AllIfoException += SystemInfo.ProcessorInfo.ToString();
-            AllIfoException += SystemInfo.ProgramInfo.ToString();
+            string allInfo = string.Empty;
+            allInfo += SystemInfo.OSInfo.ToString();
+            allInfo += SystemInfo.ProcessorInfo.ToString();
+            allInfo += SystemInfo.ProgramInfo.ToString();
             InitializeComponent();
             // The Continue button is shown only when the command line contains -VS.
             if(Environment.GetCommandLineArgs().Contains("-VS"))
                 thisStart.Visibility = Visibility.Visible;
-            AllInfoException.Text = AllIfoException + Environment.NewLine + ex.ToString();
+            AllInfoException.Text = allInfo + Environment.NewLine + ex.ToString();
             // The report is sent before the window is shown, so it goes out whichever button is
             // chosen.
             App.Authorize.SendErrorReport(AllInfoException.Text);

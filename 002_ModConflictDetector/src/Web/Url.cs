@@ -9,9 +9,9 @@ namespace ModConflictDetector.Web
 {
     public class Url
     {
-        public static void StartUrl(string url, bool isosbr = false)
+        public static void StartUrl(string url, bool useSystemBrowser = false)
         {
-            if (ClassSettings.BuiltInBrowser && !isosbr)
+            if (ClassSettings.BuiltInBrowser && !useSystemBrowser)
             {
                 App.BrowserWindow.ShowDialog(url);
                 return;

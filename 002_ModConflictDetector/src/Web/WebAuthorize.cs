@@ -64,7 +64,7 @@ namespace ModConflictDetector.Web
             }
         }
 
-        public void CheckUpdate(bool ismes = false)
+        public void CheckUpdate(bool showMessage = false)
         {
             using (var client = new WebClient())
             {
@@ -73,7 +73,7 @@ namespace ModConflictDetector.Web
 
                 client.UploadStringCompleted += ClientCheckUpdate_UploadStringCompleted;
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                client.UploadStringAsync(new Uri(uri), "POST", postData, ismes);
+                client.UploadStringAsync(new Uri(uri), "POST", postData, showMessage);
             }
         }
 
