@@ -367,8 +367,7 @@ namespace ModConflictDetector
         public static IntPtr GetWindowHandle(this Window window)
         {
             var wndHelper = new System.Windows.Interop.WindowInteropHelper(window);
-            IntPtr hWindow = wndHelper.Handle;
-            return hWindow;
+            return wndHelper.Handle;
         }
 
         public static void PerformClick(this System.Windows.Controls.Button btn)

@@ -222,9 +222,8 @@ namespace ModConflictDetector
 
       private void MainLoadFile_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
       {
-         var f = this.MainLoadFile.FilesList;
-         int count = ((DictionaryList<ModInfo>)f).Count;
-         var items = (Dictionary<int, ModInfo>)f;
+         var items = this.MainLoadFile.FilesList;
+         int count = items.Count;
          var ff = new List<ContentThis>();
          for (int z = 0; z < count; z++)
          {

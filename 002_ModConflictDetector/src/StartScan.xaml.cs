@@ -407,7 +407,7 @@ namespace ModConflictDetector
         {
             while (TabItemFiles_ListView.SelectedItems.Count != 0)
             {
-                TabItemFiles_ListView.Items.Remove((TabItemFiles_ListView.SelectedItem as ModInfoPreview));
+                TabItemFiles_ListView.Items.Remove(TabItemFiles_ListView.SelectedItem);
             }
         }
         private void All_CheckBox_Checked(object sender, RoutedEventArgs e)

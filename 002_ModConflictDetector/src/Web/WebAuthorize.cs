@@ -98,7 +98,7 @@ namespace ModConflictDetector.Web
                     {
                         if ((bool)e.UserState == true)
                         {
-                            MessageBoxResult mbresult = ExtendedMessageBox.Show(T.String("U14_s_mb_t2"), T.String("U14_A_s7"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                            ExtendedMessageBox.Show(T.String("U14_s_mb_t2"), T.String("U14_A_s7"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                             return;
                         }
                     }
@@ -160,9 +160,7 @@ namespace ModConflictDetector.Web
         {
             if (e.Error == null)
             {
-                WebAuthorizeResult waresult = ResultSerializer<WebAuthorizeResult>(e.Result);
-
-                WebInfo = waresult;
+                WebInfo = ResultSerializer<WebAuthorizeResult>(e.Result);
 
                 if (String.IsNullOrWhiteSpace(WebInfo.ErrorMessage))
                 {
@@ -197,9 +195,7 @@ namespace ModConflictDetector.Web
 
             MD5 md5 = new MD5CryptoServiceProvider();
 
-            string albt = listMac;
-
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(albt));
+            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(listMac));
 
             return BitConverter.ToString(hash).Replace("-", "");
         }
