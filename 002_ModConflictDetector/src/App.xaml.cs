@@ -366,8 +366,7 @@ namespace ModConflictDetector
 
         public static IntPtr GetWindowHandle(this Window window)
         {
-            var wndHelper = new System.Windows.Interop.WindowInteropHelper(window);
-            return wndHelper.Handle;
+            return new System.Windows.Interop.WindowInteropHelper(window).Handle;
         }
 
         public static void PerformClick(this System.Windows.Controls.Button btn)

@@ -69,14 +69,14 @@ namespace ModConflictDetector
             this.Title = $"{"A_NameProgram".String()} {App.Version}";
             this.LastScan.Content = "U11_s_s_s2".String(ClassSettings.LastScan > 0 ? new DateTime(ClassSettings.LastScan).ToString("d MMMM yyyy, HH:mm:ss", App.Languages.Language) : "U14_s_s_s9".String());
 
-            ModAnalyzer.GameAnalyzer.Game.GetDirectoryGame += Game_GetDirectoreGame;
+            ModAnalyzer.GameAnalyzer.Game.GetDirectoryGame += Game_GetDirectoryGame;
             ModAnalyzer.GameAnalyzer.Game.CheckingImageGame();
             App.AppMainWindow = this;
          }
          catch (System.Exception ex) { ExtendedMessageBox.Show(ex.Message); }
       }
 
-      private string Game_GetDirectoreGame()
+      private string Game_GetDirectoryGame()
       {
          if (!Directory.Exists(ClassSettings.GameDir) && ExtendedMessageBox.Show("s_mb_t7".String(), "s_mb_h2".String(), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
          {
